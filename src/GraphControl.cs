@@ -219,6 +219,43 @@ namespace App
 			graphics.Dispose();
 		}
 		
+		/// <summary>
+		/// Sets the scales from the control's size, ScaledWidth and the margins, draws the grid and
+		/// raises the graph paint event. The x axis spans ScaledWidth units (120 a day), the y axis
+		/// runs from -20 to 100.
+		/// </summary>
+		public void Draw(Graphics graphics, RenderMode mode)
+		{
+			if (Width <= 2 * margins.Value || Height <= margins.Value)
+				return;
+			xScale = (Width - 2 * margins.Value) / (float)scaledWidth;
+			yScale.Value = (Height - margins.Value) / 120f;
+			Origin.X = margins.Value;
+			Origin.Y = margins.Value / 2f + 100f * yScale.Value;
+			graphics.Clear(Color.White);
+			Pen pen = new Pen(Color.LightGray);
+			Brush brush = Brushes.Gray;
+			StringFormat format = new StringFormat();
+			format.Alignment = StringAlignment.Far;
+			format.LineAlignment = StringAlignment.Center;
+			for (int y = -20; y <= 100; y += 10)
+			{
+				DrawLine(ref graphics, ref pen, 0, y, scaledWidth, y);
+				DrawText(ref graphics, y.ToString(), Font, ref brush, 0, y, ref format);
+			}
+			// One vertical line every two hours, 10 units.
+			for (int x = 0; x <= scaledWidth; x += 10)
+				DrawLine(ref graphics, ref pen, x, -20, x, 100);
+			pen.Dispose();
+			GraphPaintHandler handler = graphPaint;
+			if (handler != null)
+			{
+				GraphPaintEventArgs args = new GraphPaintEventArgs();
+				args.Graphics = graphics;
+				handler(this, args);
+			}
+		}
+
 		public void Redraw()
 		{
 			Graphics graphics = CreateGraphics();

@@ -260,20 +260,20 @@ namespace App
 			checkBoxSpray.Text = MainForm.localizer.GetText( LocalizedStrings.StringKey.Spray );
 			checkBoxDewPoint.Text = MainForm.localizer.GetText( LocalizedStrings.StringKey.DewPoint );
 
-			checkBoxTemperature.Checked = MainForm.settings.bf;
-			checkBoxAdditionalTemperature.Checked = MainForm.settings.F;
-			checkBoxHumidity.Checked = MainForm.settings.bg;
-			checkBoxWet.Checked = MainForm.settings.bh;
-			checkBoxInfectionPercent.Checked = MainForm.settings.E;
-			checkBoxInfections.Checked = MainForm.settings.D;
-			checkBoxRain.Checked = MainForm.settings.C;
-			checkBoxSpray.Checked = MainForm.settings.e;
-			checkBoxDewPoint.Checked = MainForm.settings.c;
+			checkBoxTemperature.Checked = MainForm.settings.IsConnected;
+			checkBoxAdditionalTemperature.Checked = MainForm.settings.IsReady;
+			checkBoxHumidity.Checked = MainForm.settings.IsActive;
+			checkBoxWet.Checked = MainForm.settings.HasAlarm;
+			checkBoxInfectionPercent.Checked = MainForm.settings.IsVisible;
+			checkBoxInfections.Checked = MainForm.settings.IsLocked;
+			checkBoxRain.Checked = MainForm.settings.IsSaved;
+			checkBoxSpray.Checked = MainForm.settings.IsDirty;
+			checkBoxDewPoint.Checked = MainForm.settings.IsOnline;
 
-			// The two radios are set from the same flag: settings.d true selects AVI-2001, false
+			// The two radios are set from the same flag: settings.IsTest true selects AVI-2001, false
 			// selects AVI-MET.
-			radioButtonInfectionsAviMet.Checked = !MainForm.settings.d;
-			radioButtonInfectionsAvi2001.Checked = MainForm.settings.d;
+			radioButtonInfectionsAviMet.Checked = !MainForm.settings.IsTest;
+			radioButtonInfectionsAvi2001.Checked = MainForm.settings.IsTest;
 
 			// Handlers are attached only after the checkboxes and radio buttons have been loaded
 			// from the settings. Attached earlier, those assignments would fire the handlers,
@@ -299,62 +299,62 @@ namespace App
         /// </summary>
         private void checkBoxTemperature_CheckedChanged( object sender, System.EventArgs e )
         {
-            mainForm.graphController.lg = this.checkBoxTemperature.Checked;
-            MainForm.settings.bf = mainForm.graphController.lg;
-            mainForm.chart.mx();
+            mainForm.graphController.isRunning = this.checkBoxTemperature.Checked;
+            MainForm.settings.IsConnected = mainForm.graphController.isRunning;
+            mainForm.chart.Redraw();
         }
 
         private void checkBoxAdditionalTemperature_CheckedChanged( object sender, System.EventArgs e )
         {
-            mainForm.graphController.e = this.checkBoxAdditionalTemperature.Checked;
-            MainForm.settings.F = mainForm.graphController.e;
-            mainForm.chart.mx();
+            mainForm.graphController.isPaused = this.checkBoxAdditionalTemperature.Checked;
+            MainForm.settings.IsReady = mainForm.graphController.isPaused;
+            mainForm.chart.Redraw();
         }
 
         private void checkBoxHumidity_CheckedChanged( object sender, System.EventArgs e )
         {
-            mainForm.graphController.lh = this.checkBoxHumidity.Checked;
-            MainForm.settings.bg = mainForm.graphController.lh;
-            mainForm.chart.mx();
+            mainForm.graphController.isDirty = this.checkBoxHumidity.Checked;
+            MainForm.settings.IsActive = mainForm.graphController.isDirty;
+            mainForm.chart.Redraw();
         }
 
         private void checkBoxWet_CheckedChanged( object sender, System.EventArgs e )
         {
-            mainForm.graphController.li = this.checkBoxWet.Checked;
-            MainForm.settings.bh = mainForm.graphController.li;
-            mainForm.chart.mx();
+            mainForm.graphController.IsEnabled = this.checkBoxWet.Checked;
+            MainForm.settings.HasAlarm = mainForm.graphController.IsEnabled;
+            mainForm.chart.Redraw();
         }
 
         private void checkBoxInfectionPercent_CheckedChanged( object sender, System.EventArgs e )
         {
-            mainForm.graphController.d = this.checkBoxInfectionPercent.Checked;
-            MainForm.settings.E = mainForm.graphController.d;
-            mainForm.chart.mx();
+            mainForm.graphController.ShowMarkers = this.checkBoxInfectionPercent.Checked;
+            MainForm.settings.IsVisible = mainForm.graphController.ShowMarkers;
+            mainForm.chart.Redraw();
         }
 
         private void checkBoxInfections_CheckedChanged( object sender, System.EventArgs e )
         {
-            mainForm.graphController.c = this.checkBoxInfections.Checked;
-            MainForm.settings.D = mainForm.graphController.c;
+            mainForm.graphController.ShowLabels = this.checkBoxInfections.Checked;
+            MainForm.settings.IsLocked = mainForm.graphController.ShowLabels;
             // With infections hidden, the model choice is disabled. Through the AVI-MET
             // EnabledChanged handler, the percent checkbox is disabled too.
             this.radioButtonInfectionsAviMet.Enabled = this.checkBoxInfections.Checked;
             this.radioButtonInfectionsAvi2001.Enabled = this.checkBoxInfections.Checked;
-            mainForm.chart.mx();
+            mainForm.chart.Redraw();
         }
 
         private void checkBoxRain_CheckedChanged( object sender, System.EventArgs e )
         {
-            mainForm.graphController.lj = this.checkBoxRain.Checked;
-            MainForm.settings.C = mainForm.graphController.lj;
-            mainForm.chart.mx();
+            mainForm.graphController.AutoScroll = this.checkBoxRain.Checked;
+            MainForm.settings.IsSaved = mainForm.graphController.AutoScroll;
+            mainForm.chart.Redraw();
         }
 
         private void checkBoxSpray_CheckedChanged( object sender, System.EventArgs e )
         {
-            mainForm.graphController.E = this.checkBoxSpray.Checked;
-            MainForm.settings.e = mainForm.graphController.E;
-            mainForm.chart.mx();
+            mainForm.graphController.SnapToGrid = this.checkBoxSpray.Checked;
+            MainForm.settings.IsDirty = mainForm.graphController.SnapToGrid;
+            mainForm.chart.Redraw();
         }
 
 
@@ -376,33 +376,33 @@ namespace App
         }
 
         /// <summary>
-        /// Switching models fires this handler and the AVI-2001 one. Both write the same flag, D =
+        /// Switching models fires this handler and the AVI-2001 one. Both write the same flag, Looping =
         /// !AviMet.Checked = Avi2001.Checked, so whichever runs last leaves it consistent.
         /// </summary>
         private void radioButtonInfectionsAviMet_CheckedChanged( object sender, System.EventArgs e )
         {
-            mainForm.graphController.D = !this.radioButtonInfectionsAviMet.Checked;
-            MainForm.settings.d = mainForm.graphController.D;
+            mainForm.graphController.Looping = !this.radioButtonInfectionsAviMet.Checked;
+            MainForm.settings.IsTest = mainForm.graphController.Looping;
             // The infection percent checkbox is usable only while AVI-MET is selected.
             this.checkBoxInfectionPercent.Enabled = this.radioButtonInfectionsAviMet.Checked;
-            mainForm.chart.mx();
+            mainForm.chart.Redraw();
         }
 
         private void radioButtonInfectionsAvi2001_CheckedChanged( object sender, System.EventArgs e )
         {
-            mainForm.graphController.D = this.radioButtonInfectionsAvi2001.Checked;
-            MainForm.settings.d = mainForm.graphController.D;
+            mainForm.graphController.Looping = this.radioButtonInfectionsAvi2001.Checked;
+            MainForm.settings.IsTest = mainForm.graphController.Looping;
             // Reads the AVI-MET radio, not this one, so the percent checkbox follows the same rule
             // whichever radio raised the event.
             this.checkBoxInfectionPercent.Enabled = this.radioButtonInfectionsAviMet.Checked;
-            mainForm.chart.mx();
+            mainForm.chart.Redraw();
         }
 
         private void checkBoxDewPoint_CheckedChanged( object sender, System.EventArgs e )
         {
-            mainForm.graphController.C = this.checkBoxDewPoint.Checked;
-            MainForm.settings.c = mainForm.graphController.C;
-            mainForm.chart.mx();
+            mainForm.graphController.ShowSpread = this.checkBoxDewPoint.Checked;
+            MainForm.settings.IsOnline = mainForm.graphController.ShowSpread;
+            mainForm.chart.Redraw();
         }
     }
 }

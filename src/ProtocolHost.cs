@@ -16,7 +16,7 @@ namespace App
 	{
 		public string			Name;
 		public string			Description;
-		public string			Address;
+		public string			DataFilePath;
 		public bool				IsEnabled;
 		public int				Timeout;
 

@@ -24,6 +24,12 @@ namespace App
 		private int rowIndex = 0;    
 		private PointF position = new PointF(10,0);
 
+		public SprayLogForm(MainForm mainForm)
+		{
+			InitializeComponent();
+			this.mainForm = mainForm;
+		}
+
 		protected override void Dispose( bool disposing )
 		{
 			if( disposing )
@@ -252,7 +258,7 @@ namespace App
 				// Width grows with the text length, about 1.2 times font size per character, so
 				// localized captions of any length fit.
 				editButton.Size = new Size((int)(this.Font.Size*editButton.Text.Length*1.2f),(int)(this.Font.Height*1.6f));
-				editButton.Location = new Point((int)position.X,(int)position.Y);
+				editButton.Location = new System.Drawing.Point((int)position.X,(int)position.Y);
 				editButton.Tag = rowIndex;
 				editButton.Click += new System.EventHandler(this.editButton_Click);
 				editButton.Parent = mainPanel;
@@ -266,7 +272,7 @@ namespace App
 				dateBox.TextAlign = HorizontalAlignment.Center;
 				dateBox.Size = new Size((int)this.Font.Size*8,(int)(this.Font.Height*1.2f));
 				position.X -= dateBox.Width/2f;
-				dateBox.Location = new Point((int)position.X,(int)position.Y);
+				dateBox.Location = new System.Drawing.Point((int)position.X,(int)position.Y);
 				dateBox.ReadOnly = true;
 				dateBox.BackColor = Color.White;
 				dateBox.Parent = mainPanel;
@@ -277,7 +283,7 @@ namespace App
 				hourBox.TextAlign = HorizontalAlignment.Center;
 				hourBox.Size = new Size((int)this.Font.Size*4,(int)(this.Font.Height*1.2f));
 				position.X -= hourBox.Width/2f;
-				hourBox.Location = new Point((int)position.X,(int)position.Y);
+				hourBox.Location = new System.Drawing.Point((int)position.X,(int)position.Y);
 				hourBox.ReadOnly = true;
 				hourBox.BackColor = Color.White;
 				hourBox.Parent = mainPanel;
@@ -288,7 +294,7 @@ namespace App
 				curativeBox.TextAlign = HorizontalAlignment.Center;
 				curativeBox.Size = new Size((int)this.Font.Size*4,(int)(this.Font.Height*1.2f));
 				position.X -= curativeBox.Width/2f;
-				curativeBox.Location = new Point((int)position.X,(int)position.Y);
+				curativeBox.Location = new System.Drawing.Point((int)position.X,(int)position.Y);
 				curativeBox.ReadOnly = true;
 				curativeBox.BackColor = Color.White;
 				curativeBox.Parent = mainPanel;
@@ -299,7 +305,7 @@ namespace App
 				preventiveBox.TextAlign = HorizontalAlignment.Center;
 				preventiveBox.Size = new Size((int)this.Font.Size*4,(int)(this.Font.Height*1.2f));
 				position.X -= preventiveBox.Width/2f;
-				preventiveBox.Location = new Point((int)position.X,(int)position.Y);
+				preventiveBox.Location = new System.Drawing.Point((int)position.X,(int)position.Y);
 				preventiveBox.ReadOnly = true;
 				preventiveBox.BackColor = Color.White;
 				preventiveBox.Parent = mainPanel;
@@ -310,7 +316,7 @@ namespace App
 				brandBox.TextAlign = HorizontalAlignment.Center;
 				brandBox.Size = new Size((int)this.Font.Size*10,(int)(this.Font.Height*1.2f));
 				position.X -= brandBox.Width/2f;
-				brandBox.Location = new Point((int)position.X,(int)position.Y);
+				brandBox.Location = new System.Drawing.Point((int)position.X,(int)position.Y);
 				brandBox.ReadOnly = true;
 				// MaxLength only limits typing, so a longer Label set in code is still shown in
 				// full.
@@ -325,7 +331,7 @@ namespace App
 				commentBox.TextAlign = HorizontalAlignment.Center;
 				commentBox.Size = new Size(200,(int)(this.Font.Height*1.2f));
 				position.X -= commentBox.Width/2f;
-				commentBox.Location = new Point((int)position.X,(int)position.Y);
+				commentBox.Location = new System.Drawing.Point((int)position.X,(int)position.Y);
 				commentBox.ReadOnly = true;
 				commentBox.BackColor = Color.White;
 				commentBox.Parent = mainPanel;

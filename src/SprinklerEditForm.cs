@@ -75,12 +75,12 @@ namespace App
 			this.records = records;
 			// The time is dropped here so the picker holds midnight, which the save step relies
 			// on.
-			sprayDatePicker.Value = new DateTime(reading.Time().Year, reading.Time().Month, reading.Time().Day, 0, 0, 0);
+			sprayDatePicker.Value = new DateTime(reading.Time.Year, reading.Time.Month, reading.Time.Day, 0, 0, 0);
 			// Items are "0" to "23" in order, so the index is the hour itself. Reordering or
 			// removing items would break this and the save step.
-			sprayHourComboBox.SelectedIndex = reading.Time().Hour;
-			curativePeriodTextBox.Text = reading.HoursBefore().ToString();
-			preventivePeriodTextBox.Text = reading.HoursAfter().ToString();
+			sprayHourComboBox.SelectedIndex = reading.Time.Hour;
+			curativePeriodTextBox.Text = reading.HoursBefore.ToString();
+			preventivePeriodTextBox.Text = reading.HoursAfter.ToString();
 			brandNameTextBox.Text = reading.Label;
 			commentTextBox.Text = reading.Description;
 		}
@@ -335,19 +335,21 @@ namespace App
 		
 		private void SaveButton_Click(object sender, EventArgs e)
 		{
-			reading.Time(sprayDatePicker.Value);
+			reading.Time = sprayDatePicker.Value;
 			// The picker value is built at midnight in the constructor, so adding the hour index
 			// gives the full time. For example, a date with index 14 becomes 14:00 that day. The
 			// date must be set first, because this line reads it back.
-			reading.Time(reading.Time().AddHours(sprayHourComboBox.SelectedIndex));
+			reading.Time = reading.Time.AddHours(sprayHourComboBox.SelectedIndex);
 			// This parse relies on numberRegex and a MaxLength of 4, so the value is 0 to 9999 and
 			// cannot overflow.
-			reading.HoursBefore(int.Parse(curativePeriodTextBox.Text));
-			reading.HoursAfter(int.Parse(preventivePeriodTextBox.Text));
+			reading.HoursBefore = int.Parse(curativePeriodTextBox.Text);
+			reading.HoursAfter = int.Parse(preventivePeriodTextBox.Text);
 			reading.Label = brandNameTextBox.Text;
 			reading.Description = commentTextBox.Text;
 
-			records.Add(reading);
+			// An edited reading is already in the list; only a new one is added.
+			if (!records.Contains(reading))
+				records.Add(reading);
 
 			this.Close();
 		}
