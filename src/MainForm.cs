@@ -380,12 +380,9 @@ namespace App
 		private void legendMenuItem_Click(object sender, System.EventArgs e)
 		{
 			if (legend == null || legend.IsDisposed)
-			{
 				legend = new LegendForm(this);
-				legend.StartPosition = FormStartPosition.Manual;
-				legend.Location = new System.Drawing.Point(Right - legend.Width, Top + 80);
-			}
 			legend.Show();
+			legend.Location = new System.Drawing.Point(Screen.FromControl(this).WorkingArea.Right - legend.Width, Top + 80);
 		}
 
 		/// <summary>
@@ -545,8 +542,7 @@ namespace App
 			if (e.Origin == ProtocolHost.ProtocolCommand.Request.ToString())
 			{
 				communicator.Send(ProtocolHost.ProtocolCommand.Disconnect);
-				if (communicationForm != null)
-					communicationForm.Hide();
+				EndTransferDialog();
 				records.Sort(new TimeSeriesList.TimeSeriesComparer());
 				records.RemoveDuplicates();
 				graphController.Reset();
@@ -555,6 +551,7 @@ namespace App
 			else if (e.Origin == ProtocolHost.ProtocolCommand.Cancel.ToString())
 			{
 				communicator.Send(ProtocolHost.ProtocolCommand.Disconnect);
+				EndTransferDialog();
 			}
 			else if (e.Origin == ProtocolHost.ProtocolCommand.Configure.ToString())
 			{
@@ -566,6 +563,15 @@ namespace App
 			}
 		}
 
+		/// <summary>
+		/// Ends the progress dialog's ShowDialog; under Mono hiding a modal form does not.
+		/// </summary>
+		private void EndTransferDialog()
+		{
+			if (communicationForm != null)
+				communicationForm.DialogResult = DialogResult.OK;
+		}
+
 		private void OnTransferError(object sender, ProtocolHost.FrameEventArgs e)
 		{
 			BeginInvoke(new ProtocolHost.ErrorHandler(this.ShowError), new object[] { sender, e });
@@ -573,15 +579,14 @@ namespace App
 
 		private void ShowError(object sender, ProtocolHost.FrameEventArgs e)
 		{
-			if (communicationForm != null)
-				communicationForm.Hide();
+			EndTransferDialog();
 			LocalizedStrings.StringKey key = LocalizedStrings.StringKey.CommunicationError;
 			if (e.Message == ProtocolHost.ErrorNoDevice)
 				key = LocalizedStrings.StringKey.NoPhysicalConnection;
 			else if (e.Message == ProtocolHost.ErrorNoAnswer)
 				key = LocalizedStrings.StringKey.CheckPowerOn;
 			else if (e.Message == ProtocolHost.ErrorWrongDevice)
-				key = LocalizedStrings.StringKey.ConnectDevice + 1;
+				key = LocalizedStrings.StringKey.ConnectDevice + 1; // the wrong-device text
 			MessageBox.Show(this, localizer.GetText(key), localizer.GetText(LocalizedStrings.StringKey.Communication), MessageBoxButtons.OK, MessageBoxIcon.Error);
 		}
 
