@@ -487,12 +487,13 @@ namespace App
 
 		private void downloadMenuItem_Click(object sender, System.EventArgs e)
 		{
-			communicationForm = new CommunicationForm(this);
+			if (communicationForm == null)
+				communicationForm = new CommunicationForm(this);
+			communicationForm.Progress.Value = communicationForm.Progress.Minimum;
+			communicationForm.Show();
+			communicationForm.Location = new System.Drawing.Point(Left + (Width - communicationForm.Width) / 2, Top + (Height - communicationForm.Height) / 2);
 			communicator.Send(ProtocolHost.ProtocolCommand.Connect);
 			communicator.Send(ProtocolHost.ProtocolCommand.Request);
-			communicationForm.ShowDialog(this);
-			communicationForm.Dispose();
-			communicationForm = null;
 		}
 
 		private void uploadMenuItem_Click(object sender, System.EventArgs e)
@@ -542,7 +543,7 @@ namespace App
 			if (e.Origin == ProtocolHost.ProtocolCommand.Request.ToString())
 			{
 				communicator.Send(ProtocolHost.ProtocolCommand.Disconnect);
-				EndTransferDialog();
+				communicationForm.Hide();
 				records.Sort(new TimeSeriesList.TimeSeriesComparer());
 				records.RemoveDuplicates();
 				graphController.Reset();
@@ -551,7 +552,6 @@ namespace App
 			else if (e.Origin == ProtocolHost.ProtocolCommand.Cancel.ToString())
 			{
 				communicator.Send(ProtocolHost.ProtocolCommand.Disconnect);
-				EndTransferDialog();
 			}
 			else if (e.Origin == ProtocolHost.ProtocolCommand.Configure.ToString())
 			{
@@ -563,15 +563,6 @@ namespace App
 			}
 		}
 
-		/// <summary>
-		/// Ends the progress dialog's ShowDialog; under Mono hiding a modal form does not.
-		/// </summary>
-		private void EndTransferDialog()
-		{
-			if (communicationForm != null)
-				communicationForm.DialogResult = DialogResult.OK;
-		}
-
 		private void OnTransferError(object sender, ProtocolHost.FrameEventArgs e)
 		{
 			BeginInvoke(new ProtocolHost.ErrorHandler(this.ShowError), new object[] { sender, e });
@@ -579,7 +570,8 @@ namespace App
 
 		private void ShowError(object sender, ProtocolHost.FrameEventArgs e)
 		{
-			EndTransferDialog();
+			if (communicationForm != null)
+				communicationForm.Hide();
 			LocalizedStrings.StringKey key = LocalizedStrings.StringKey.CommunicationError;
 			if (e.Message == ProtocolHost.ErrorNoDevice)
 				key = LocalizedStrings.StringKey.NoPhysicalConnection;
