@@ -380,7 +380,10 @@ namespace App
 		private void legendMenuItem_Click(object sender, System.EventArgs e)
 		{
 			if (legend == null || legend.IsDisposed)
+			{
 				legend = new LegendForm(this);
+				legend.Owner = this;
+			}
 			legend.Show();
 			legend.Location = new System.Drawing.Point(Screen.FromControl(this).WorkingArea.Right - legend.Width, Top + 80);
 		}

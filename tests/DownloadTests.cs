@@ -1,0 +1,85 @@
+using System;
+using System.IO;
+using System.Threading;
+using Xunit;
+
+namespace App.Tests
+{
+	public class DownloadTests
+	{
+		private static string WriteMemory(params string[] lines)
+		{
+			string path = Path.GetTempFileName();
+			File.WriteAllLines(path, lines);
+			Environment.SetEnvironmentVariable("STUB_DEVICE_CSV", path);
+			return path;
+		}
+
+		[Fact]
+		public void DownloadFillsRecordsWithEachLineSortedWithoutDuplicates()
+		{
+			WriteMemory("time,temperature,humidity,wet,precipitation,additional_temperature,dew_point,stage",
+				"2026-05-10 00:12,-3.25,81,1,0.4,-2.5,-4.75,2",
+				"2026-05-10 00:00,12.5,96,0,0,11.75,10.25,1",
+				"2026-05-10 00:12,-3.25,81,1,0.4,-2.5,-4.75,2");
+			using (MainForm form = new MainForm())
+			{
+				form.Show();
+				form.Menu.MenuItems[4].MenuItems[0].PerformClick();
+				Ui.Pump(() => form.graphController.CurrentIndex == 0);
+				Assert.Equal(2, form.records.Count);
+				Sample first = (Sample)form.records[0];
+				Sample second = (Sample)form.records[1];
+				Assert.Equal(new DateTime(2026, 5, 10, 0, 0, 0), first.Timestamp);
+				Assert.Equal(new object[] { 12.5f, (byte)96, false, 0f, 11.75f, 10.25f, (byte)1 },
+					new object[] { first.Value, first.Amplitude, first.HasPulse, first.Weight, first.Scale, first.Offset, first.Channel });
+				Assert.Equal(new DateTime(2026, 5, 10, 0, 12, 0), second.Timestamp);
+				Assert.Equal(new object[] { -3.25f, (byte)81, true, 0.4f, -2.5f, -4.75f, (byte)2 },
+					new object[] { second.Value, second.Amplitude, second.HasPulse, second.Weight, second.Scale, second.Offset, second.Channel });
+			}
+		}
+
+		[Fact]
+		public void ConnectWithoutDeviceReportsItAndCancelStopsATransfer()
+		{
+			Environment.SetEnvironmentVariable("STUB_DEVICE_CSV", null);
+			TimeSeriesList records = new TimeSeriesList();
+			ProtocolHost host = new ProtocolHost(records);
+			string error = null;
+			string status = null;
+			int received = 0;
+			host.AddStatusHandler(delegate (object sender, ProtocolHost.FrameEventArgs e) { error = e.Message; });
+			host.AddDisconnectedHandler(delegate (object sender, ProtocolHost.FrameEventArgs e) { status = e.Origin; });
+			host.AddDataHandler(delegate (object sender, ProtocolHost.FrameEventArgs e) { received = e.Sequence; });
+			host.Send(ProtocolHost.ProtocolCommand.Connect);
+			host.Send(ProtocolHost.ProtocolCommand.Request);
+			Wait(() => error != null);
+			Assert.Equal(ProtocolHost.ErrorNoDevice, error);
+			Assert.Null(status);
+
+			string[] lines = new string[4000];
+			for (int index = 0; index < lines.Length; index++)
+				lines[index] = new DateTime(2026, 1, 1).AddMinutes(12 * index).ToString("yyyy-MM-dd HH:mm") + ",10,90,1,0,9,8,0";
+			WriteMemory(lines);
+			error = null;
+			host.Send(ProtocolHost.ProtocolCommand.Connect);
+			host.Send(ProtocolHost.ProtocolCommand.Request);
+			Wait(() => received > 0);
+			host.Send(ProtocolHost.ProtocolCommand.Cancel);
+			Wait(() => status == "Cancel");
+			Thread.Sleep(3000);
+			Assert.Null(error);
+			Assert.Equal("Cancel", status);
+			Assert.Empty(records);
+			Assert.InRange(received, 1, lines.Length - 1);
+			host.Shutdown();
+		}
+
+		private static void Wait(Func<bool> done)
+		{
+			DateTime deadline = DateTime.Now.AddSeconds(20);
+			while (!done() && DateTime.Now < deadline)
+				Thread.Sleep(10);
+		}
+	}
+}
