@@ -47,7 +47,7 @@ namespace App.Tests
 				form.Show();
 				AddSamples(form.records, new DateTime(2026, 5, 10, 6, 0, 0), 60);
 				form.graphController.Reset();
-				LegendForm legend = Application.OpenForms.OfType<LegendForm>().Single();
+				LegendForm legend = form.OwnedForms.OfType<LegendForm>().Single();
 				CheckBox humidity = Ui.Find<CheckBox>(legend, "checkBox_Humidity");
 				RadioButton deviceModel = Ui.Find<RadioButton>(legend, "radioButton_InfectionsAVI2001");
 				Assert.NotEqual(0, Pixels(form.chart, Color.Blue));
