@@ -437,6 +437,7 @@ namespace App
 			window.Controls.Add(box);
 			window.ClientSize = new Size(560, 360);
 			window.StartPosition = FormStartPosition.CenterParent;
+			window.FormBorderStyle = FormBorderStyle.SizableToolWindow;
 			window.Text = localizer.GetText(LocalizedStrings.StringKey.TextInfectionAnalysis);
 			window.ShowDialog(this);
 			window.Dispose();
@@ -460,7 +461,7 @@ namespace App
 		/// </summary>
 		public void SaveSprays(string path)
 		{
-			StreamWriter writer = new StreamWriter(path, false, Encoding.UTF8);
+			StreamWriter writer = new StreamWriter(path, false);
 			foreach (Reading reading in sprays)
 				writer.WriteLine(reading.Time.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture) + "," + reading.HoursBefore
 					+ "," + reading.HoursAfter + "," + reading.Label + "," + reading.Description);
@@ -475,7 +476,7 @@ namespace App
 			string path = Path.GetDirectoryName(settings.DataFilePath) + "\\" + Path.GetFileNameWithoutExtension(settings.DataFilePath) + ".srk";
 			if (!File.Exists(path))
 				return;
-			StreamReader reader = new StreamReader(path, Encoding.UTF8);
+			StreamReader reader = new StreamReader(path);
 			string line;
 			while ((line = reader.ReadLine()) != null)
 			{
