@@ -192,13 +192,9 @@ namespace App
 			frame[2] = DeviceAddress;
 			frame[3] = (byte)payload.Length;
 			payload.CopyTo(frame, 4);
-			byte checksum = 0;
-			byte checkMask = 0;
-			for (int index = 0; index < 4 + payload.Length; index++)
-			{
-				checksum += frame[index];
-				checkMask ^= frame[index];
-			}
+			byte checksum;
+			byte checkMask;
+			Sums(frame, 0, 4 + payload.Length, out checksum, out checkMask);
 			frame[4 + payload.Length] = checksum;
 			frame[5 + payload.Length] = checkMask;
 			frame[6 + payload.Length] = FrameTerminator;
@@ -209,6 +205,20 @@ namespace App
 				FrameEventArgs args = NewArgs(command, command.ToString());
 				args.Length = frame.Length;
 				handler(this, args);
+			}
+		}
+
+		/// <summary>
+		/// The frame's Checksum (sum mod 256) and CheckMask (XOR) of count bytes from start.
+		/// </summary>
+		private static void Sums(byte[] bytes, int start, int count, out byte checksum, out byte checkMask)
+		{
+			checksum = 0;
+			checkMask = 0;
+			for (int index = start; index < start + count; index++)
+			{
+				checksum += bytes[index];
+				checkMask ^= bytes[index];
 			}
 		}
 
@@ -251,13 +261,9 @@ namespace App
 				header.Checksum = receiveBuffer[start + 4 + length];
 				header.CheckMask = receiveBuffer[start + 5 + length];
 				header.Terminator = receiveBuffer[start + 6 + length];
-				byte checksum = 0;
-				byte checkMask = 0;
-				for (int index = start; index < start + 4 + length; index++)
-				{
-					checksum += receiveBuffer[index];
-					checkMask ^= receiveBuffer[index];
-				}
+				byte checksum;
+				byte checkMask;
+				Sums(receiveBuffer, start, 4 + length, out checksum, out checkMask);
 				if (checksum != header.Checksum || checkMask != header.CheckMask || header.Terminator != FrameTerminator)
 					throw new ProtocolException(ErrorBadFrame);
 				if (header.Address != DeviceAddress)

@@ -127,21 +127,25 @@ static void put_bytes(const uint8_t *bytes, size_t count)
     output_length += count;
 }
 
+/* A frame's checksum (sum mod 256) and check mask (XOR) of its bytes before them. */
+static void sums(const uint8_t *bytes, size_t count, uint8_t *sum, uint8_t *mask)
+{
+    *sum = *mask = 0;
+    for (size_t i = 0; i < count; i++) {
+        *sum += bytes[i];
+        *mask ^= bytes[i];
+    }
+}
+
 static void put_frame(uint8_t command, uint8_t address, const uint8_t *payload, uint8_t length)
 {
     uint8_t frame[7 + 255];
-    uint8_t sum = 0, mask = 0;
     frame[0] = SYNC;
     frame[1] = command;
     frame[2] = address;
     frame[3] = length;
     memcpy(frame + 4, payload, length);
-    for (int i = 0; i < 4 + length; i++) {
-        sum += frame[i];
-        mask ^= frame[i];
-    }
-    frame[4 + length] = sum;
-    frame[5 + length] = mask;
+    sums(frame, 4 + length, &frame[4 + length], &frame[5 + length]);
     frame[6 + length] = TERMINATOR;
     put_bytes(frame, 7 + length);
 }
@@ -214,11 +218,8 @@ static void take_frames(void)
         }
         if (input_length - start < 7 + length)
             break;
-        uint8_t sum = 0, mask = 0;
-        for (size_t i = 0; i < 4 + length; i++) {
-            sum += f[i];
-            mask ^= f[i];
-        }
+        uint8_t sum, mask;
+        sums(f, 4 + length, &sum, &mask);
         if (sum == f[4 + length] && mask == f[5 + length] && f[6 + length] == TERMINATOR)
             answer(f[1], f[2], f + 4, (uint8_t)length);
         start += 7 + length;
