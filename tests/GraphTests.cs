@@ -49,7 +49,10 @@ namespace App.Tests
 				form.graphController.Reset();
 				LegendForm legend = form.OwnedForms.OfType<LegendForm>().Single();
 				CheckBox humidity = Ui.Find<CheckBox>(legend, "checkBox_Humidity");
-				RadioButton deviceModel = Ui.Find<RadioButton>(legend, "radioButton_InfectionsAVI2001");
+				// The PC model's radio stands above the device model's.
+				RadioButton[] models = Ui.Find<GroupBox>(legend, "groupBox_Infections").Controls
+					.OfType<RadioButton>().OrderBy(radio => radio.Top).ToArray();
+				RadioButton deviceModel = models[1];
 				Assert.NotEqual(0, Pixels(form.chart, Color.Blue));
 				Assert.NotEqual(0, Pixels(form.chart, Color.Purple));
 				humidity.Checked = false;
@@ -63,7 +66,7 @@ namespace App.Tests
 				finally
 				{
 					humidity.Checked = true;
-					Ui.Find<RadioButton>(legend, "radioButton_InfectionsAVIMET").Checked = true;
+					models[0].Checked = true;
 				}
 			}
 		}
