@@ -468,11 +468,19 @@ namespace App
 		}
 
 		/// <summary>
+		/// The spray file: the data file's folder and base name with a .srk extension.
+		/// </summary>
+		public static string SprayFilePath()
+		{
+			return Path.GetDirectoryName(settings.DataFilePath) + "\\" + Path.GetFileNameWithoutExtension(settings.DataFilePath) + ".srk";
+		}
+
+		/// <summary>
 		/// Reads the .srk file that SprayLogForm saves beside the data file.
 		/// </summary>
 		private void ReadSprays()
 		{
-			string path = Path.GetDirectoryName(settings.DataFilePath) + "\\" + Path.GetFileNameWithoutExtension(settings.DataFilePath) + ".srk";
+			string path = SprayFilePath();
 			if (!File.Exists(path))
 				return;
 			StreamReader reader = new StreamReader(path);

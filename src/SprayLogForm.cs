@@ -349,7 +349,7 @@ namespace App
 			mainForm.SortSprays();
 			// The file sits next to the data file with the same base name and a .srk extension,
 			// e.g. a data file named field.txt gives field.srk in the same folder.
-			mainForm.SaveSprays(System.IO.Path.GetDirectoryName(MainForm.settings.DataFilePath) + "\\" + System.IO.Path.GetFileNameWithoutExtension(MainForm.settings.DataFilePath) + ".srk");
+			mainForm.SaveSprays(MainForm.SprayFilePath());
 			Close();
 		}
 
