@@ -7,7 +7,7 @@ namespace App.Tests
 {
 	public class DownloadTests
 	{
-		private static string WriteMemory(params string[] lines)
+		internal static string WriteMemory(params string[] lines)
 		{
 			string path = Path.GetTempFileName();
 			File.WriteAllLines(path, lines);
@@ -53,7 +53,7 @@ namespace App.Tests
 			host.AddDataHandler(delegate (object sender, ProtocolHost.FrameEventArgs e) { received = e.Sequence; });
 			host.Send(ProtocolHost.ProtocolCommand.Connect);
 			host.Send(ProtocolHost.ProtocolCommand.Request);
-			Wait(() => error != null);
+			Ui.Pump(() => error != null);
 			Assert.Equal(ProtocolHost.ErrorNoDevice, error);
 			Assert.Null(status);
 
@@ -64,22 +64,15 @@ namespace App.Tests
 			error = null;
 			host.Send(ProtocolHost.ProtocolCommand.Connect);
 			host.Send(ProtocolHost.ProtocolCommand.Request);
-			Wait(() => received > 0);
+			Ui.Pump(() => received > 0);
 			host.Send(ProtocolHost.ProtocolCommand.Cancel);
-			Wait(() => status == "Cancel");
+			Ui.Pump(() => status == "Cancel");
 			Thread.Sleep(3000);
 			Assert.Null(error);
 			Assert.Equal("Cancel", status);
 			Assert.Empty(records);
 			Assert.InRange(received, 1, lines.Length - 1);
 			host.Shutdown();
-		}
-
-		private static void Wait(Func<bool> done)
-		{
-			DateTime deadline = DateTime.Now.AddSeconds(20);
-			while (!done() && DateTime.Now < deadline)
-				Thread.Sleep(10);
 		}
 	}
 }

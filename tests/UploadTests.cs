@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Windows.Forms;
 using Xunit;
 
@@ -37,9 +36,7 @@ namespace App.Tests
 		[Fact]
 		public void DeviceTakesTheMillsSettingsOnlyWithTheAdminPassword()
 		{
-			string memory = Path.GetTempFileName();
-			File.WriteAllText(memory, "2026-05-10 00:00,12.5,96,0,0,11.75,10.25,1\n");
-			Environment.SetEnvironmentVariable("STUB_DEVICE_CSV", memory);
+			DownloadTests.WriteMemory("2026-05-10 00:00,12.5,96,0,0,11.75,10.25,1");
 			Environment.SetEnvironmentVariable("STUB_DEVICE_PASSWORD", "orchard");
 			using (MainForm form = new MainForm())
 			{
