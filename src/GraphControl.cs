@@ -171,8 +171,7 @@ namespace App
 			InitializeComponent();
 			//initialize members
 			margins.Value = 90;
-			// zoom stays at 0 until ScaledWidth is set, even though the width already matches zoom
-			// 1.
+			zoom = 1;
 			scaledWidth = 120;//default seconds per grid
 		}
 		

@@ -274,6 +274,8 @@ namespace App
 			// selects AVI-MET.
 			radioButtonInfectionsAviMet.Checked = !MainForm.settings.IsTest;
 			radioButtonInfectionsAvi2001.Checked = MainForm.settings.IsTest;
+			radioButtonInfectionsAviMet.Enabled = radioButtonInfectionsAvi2001.Enabled = checkBoxInfections.Checked;
+			checkBoxInfectionPercent.Enabled = checkBoxInfections.Checked && radioButtonInfectionsAviMet.Checked;
 
 			// Handlers are attached only after the checkboxes and radio buttons have been loaded
 			// from the settings. Attached earlier, those assignments would fire the handlers,
@@ -360,11 +362,12 @@ namespace App
 
         /// <summary>
         /// Keeps the infection percent checkbox's Enabled state in step with the AVI-MET radio's
-        /// Enabled state. This way, hiding infections also greys out the percent option.
+        /// Enabled state, while AVI-MET is selected. This way, hiding infections also greys out the
+        /// percent option, and showing them again leaves it greyed out under AVI-2001.
         /// </summary>
         private void radioButtonInfectionsAviMet_EnabledChanged( object sender, System.EventArgs e )
         {
-            if( this.radioButtonInfectionsAviMet.Enabled == true )
+            if( this.radioButtonInfectionsAviMet.Enabled == true && this.radioButtonInfectionsAviMet.Checked )
             {
                 this.checkBoxInfectionPercent.Enabled = true;
             }

@@ -39,7 +39,7 @@ namespace App
 		private readonly string[] loadFileTexts={"Wczytaj plik","Load file","Bчитай файл"};
 		private readonly string[] importTexts={"Importuj","Import","Импортируй"};
 		private readonly string[] setDefaultFileTexts={"Ustaw plik domyślny","Set default file","Поставь догадательный файл"};
-		private readonly string[] printPreviewTexts={"Podgląd wydruku","Print preview","Печатай диаграмму"};
+		private readonly string[] printPreviewTexts={"Podgląd wydruku","Print preview","Просмотр печати"};
 		private readonly string[] printGraphTexts={"Drukuj wykres","Print graph","Печатай диаграмму"};
 		private readonly string[] exitTexts={"Zakoń&cz","Exit","Bыйди"};
 		private readonly string[] languageSelectionTexts={"Wybór języka","Language selection","Bыбор языка"};

@@ -20,7 +20,7 @@ namespace App
         private byte graceCount = 0;
         private float valueSum;
         private byte tier = 0;
-        private byte sampleCount;
+        private int sampleCount;
         private byte missCount = 0;
         private byte maxMisses;
         private byte startCount;
@@ -135,8 +135,7 @@ namespace App
             {
                 return false;
             }
-            // Outside the table the episode only promotes once the count reaches 255, the largest
-            // byte value.
+            // Outside the table the episode only promotes once the count reaches 255.
             if (((index <= 241) && (index >= 0)))
             {
                 // The threshold row is the current tier, so each promotion is judged against the
@@ -163,7 +162,7 @@ namespace App
 
         /// <summary>
         /// Returns progress toward the current tier's threshold as a percentage. For example, 30
-        /// samples against a threshold of 60 give 50.
+        /// samples against a threshold of 60 give 50. Scores above 255 are held at 255.
         /// </summary>
         private byte ComputeOutput()
         {
@@ -187,9 +186,9 @@ namespace App
             // 100 * 38 / threshold.
             if (this.missCount < this.missTolerance)
             {
-                return (byte) ((100L * (long) this.sampleCount) / ((long) threshold));
+                return (byte) Math.Min(255L, (100L * (long) this.sampleCount) / ((long) threshold));
             }
-            return (byte) ((uint) (100 * ((this.sampleCount - this.missCount) + this.missTolerance)) / threshold);
+            return (byte) Math.Min(255u, (uint) (100 * ((this.sampleCount - this.missCount) + this.missTolerance)) / threshold);
         }
 
         /// <summary>
@@ -221,10 +220,11 @@ namespace App
                         // the candidate. A second one in a row discards it.
                         this.graceCount = 2;
                         this.valueSum += l.Value;
-                        current = this.sampleCount = (byte) (this.sampleCount + 1);
+                        this.sampleCount++;
                         // The transition is checked before the first-sample mark, so a startCount
-                        // of 1 both confirms and marks the same sample.
-                        if (current == this.startCount)
+                        // of 1 both confirms and marks the same sample. An absorbed grace sample may
+                        // already have brought the count to startCount, so this pulse confirms it.
+                        if (this.sampleCount >= this.startCount)
                         {
                             this.tier = 0;
                             this.graceCount = 0;

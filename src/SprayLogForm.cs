@@ -189,6 +189,7 @@ namespace App
 			form.Dispose();
 			// Position and row counter go back to the top left before rebuilding; otherwise the
 			// new rows would be placed below the Y reached by the old ones.
+			for (int control = mainPanel.Controls.Count - 1; control >= 0; control--) mainPanel.Controls[control].Dispose();
 			mainPanel.Controls.Clear();
 			position.X=10;
 			position.Y=0;
@@ -209,9 +210,11 @@ namespace App
 				Reading reading = (Reading)mainForm.sprays[index];
 				SprinklerEditForm form = new SprinklerEditForm(reading,mainForm.sprays,SprinklerEditForm.FormMode.Edit);
 				form.ShowDialog(this);
+				form.Dispose();
 				// The edit may change the date, so the list is re-sorted and the panel rebuilt,
 				// giving every button a Tag that matches the new order.
 				mainForm.SortSprays();
+				for (int control = mainPanel.Controls.Count - 1; control >= 0; control--) mainPanel.Controls[control].Dispose();
 				mainPanel.Controls.Clear();
 				position.X=10;
 				position.Y=0;

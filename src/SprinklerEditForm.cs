@@ -136,6 +136,7 @@ namespace App
 			// 
 			// button_Anuluj
 			// 
+			this.cancelButton.CausesValidation = false;
 			this.cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			this.cancelButton.Location = new System.Drawing.Point(304, 192);
 			this.cancelButton.Name = "button_Anuluj";

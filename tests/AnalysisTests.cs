@@ -131,6 +131,19 @@ namespace App.Tests
 				FirstIndexOf(records, 6), FirstIndexOf(records, 7), FirstIndexOf(records, 3) });
 			Assert.Equal(3, ((Sample)records[102]).Stage);
 
+			// A dry sample absorbed into a start of 3 brings the count to 3; the next pulse confirms it.
+			records.Clear();
+			AddSeries(records, start, "WWdWddddd");
+			new PeakDetector(records, 5, 3, 0, 90).ProcessAll();
+			Assert.Equal("4.......2", Commands(records));
+
+			// An episode longer than 255 samples stays active, and its score stops at 255.
+			records.Clear();
+			AddSeries(records, start, new string('W', 300));
+			new PeakDetector(records, 40, 3, 2, 90).ProcessAll();
+			Assert.True(((Sample)records[255]).IsActive);
+			Assert.Equal(255, ((Sample)records[299]).Output);
+
 			// A step back in time restarts the detection, so the next pulse is a new start.
 			records.Clear();
 			AddSeries(records, start, "WWW");

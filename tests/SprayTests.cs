@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -91,6 +92,7 @@ namespace App.Tests
 				form.sprays.Add(new Reading(new DateTime(2026, 5, 10, 7, 0, 0), 0, 168, "Dithane", ""));
 				form.sprays.Add(new Reading(new DateTime(2026, 5, 12, 14, 0, 0), 72, 120, "Captan", ""));
 				bool saveEnabled = true;
+				bool cancelled = false;
 				InSprayLog(form, delegate (SprayLogForm log)
 				{
 					Edit(log, 0, delegate (SprinklerEditForm dialog)
@@ -101,15 +103,23 @@ namespace App.Tests
 					Edit(log, 0, delegate (SprinklerEditForm dialog) { Ui.Find<Button>(dialog, "button_Usun").PerformClick(); });
 					Ui.WhenShown<SprinklerEditForm>(delegate (SprinklerEditForm dialog)
 					{
-						Fill(dialog, new DateTime(2026, 5, 14, 9, 0, 0), 1, 2, "", "");
+						Fill(dialog, new DateTime(2026, 5, 14, 9, 0, 0), 1, 2, "", "a,b");
 						Button save = Ui.Find<Button>(dialog, "button_Zapisz");
 						saveEnabled = save.Enabled;
 						save.PerformClick();
-						Ui.Find<Button>(dialog, "button_Anuluj").PerformClick();
+						// A mouse click on Cancel while the invalid comment holds the focus.
+						Ui.Find<TextBox>(dialog, "textBox_Komentarz").Focus();
+						Button cancel = Ui.Find<Button>(dialog, "button_Anuluj");
+						foreach (int message in new int[] { 0x201, 0x202 })
+							typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cancel,
+								new object[] { Message.Create(cancel.Handle, message, (IntPtr)(0x202 - message), (IntPtr)0x50005) });
+						cancelled = dialog.DialogResult == DialogResult.Cancel;
+						dialog.DialogResult = DialogResult.Abort;
 					});
 					Ui.Find<Button>(log, "button_Dodaj").PerformClick();
 				}, "button_Anuluj");
 				Assert.False(saveEnabled);
+				Assert.True(cancelled);
 				Assert.Equal("2026-05-13 09,1,2,Dithane,moved", Describe(form.sprays));
 			}
 		}
