@@ -85,10 +85,10 @@ namespace App
 		/// either as an int or as an IntPtr.
 		/// </summary>
 		[DllImport("newdev.dll", EntryPoint = "UpdateDriverForPlugAndPlayDevicesW", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-		private static extern bool UpdateDriverForPlugAndPlayDevices( int parentWindow , string hardwareId , string infPath , uint flags , bool rebootRequired );
+		private static extern bool UpdateDriverForPlugAndPlayDevices( int parentWindow , string hardwareId , string infPath , uint flags , out bool rebootRequired );
 
 		[DllImport("newdev.dll", EntryPoint = "UpdateDriverForPlugAndPlayDevicesW", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-		private static extern bool UpdateDriverForPlugAndPlayDevices( IntPtr parentWindow , string hardwareId , string infPath , uint flags , bool rebootRequired );
+		private static extern bool UpdateDriverForPlugAndPlayDevices( IntPtr parentWindow , string hardwareId , string infPath , uint flags , out bool rebootRequired );
 
 		[DllImport("difxapi.dll", EntryPoint = "DriverPackagePreinstallW", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
 		private static extern uint DriverPackagePreinstall( string infPath , uint flags );
@@ -368,7 +368,7 @@ namespace App
 			workerThread.IsBackground		= true;
 			workerThread.Name				= "komunikacja";
 
-			commandQueue					= new Queue();
+			commandQueue					= Queue.Synchronized( new Queue() );
 			workerThread.Start();
 
 			receivedQueue					= new Queue();

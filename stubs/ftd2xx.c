@@ -33,8 +33,9 @@ typedef struct {
 } measurement_t;
 
 static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
-static unsigned open_handle;
-static unsigned next_handle = 1;
+/* Handles are pointer-sized, as the driver's are; these lie above 4 GB. */
+static uintptr_t open_handle;
+static uintptr_t next_handle = (uintptr_t)1 << 32 | 1;
 static unsigned baud_rate = 9600;
 static measurement_t *memory;
 static size_t memory_count;
@@ -253,7 +254,7 @@ unsigned FT_ListDevices(void *index, void *buffer, unsigned flags)
     return FT_OK;
 }
 
-unsigned FT_Open(int device, unsigned *handle)
+unsigned FT_Open(int device, uintptr_t *handle)
 {
     FILE *file = device == 0 ? open_memory_file() : NULL;
     if (file == NULL)
@@ -275,7 +276,7 @@ unsigned FT_Open(int device, unsigned *handle)
         return FT_INVALID_HANDLE;              \
     }
 
-unsigned FT_Close(unsigned handle)
+unsigned FT_Close(uintptr_t handle)
 {
     CHECK_HANDLE(handle);
     open_handle = 0;
@@ -283,7 +284,7 @@ unsigned FT_Close(unsigned handle)
     return FT_OK;
 }
 
-unsigned FT_ResetDevice(unsigned handle)
+unsigned FT_ResetDevice(uintptr_t handle)
 {
     CHECK_HANDLE(handle);
     input_length = output_length = output_read = 0;
@@ -291,7 +292,7 @@ unsigned FT_ResetDevice(unsigned handle)
     return FT_OK;
 }
 
-unsigned FT_SetBaudRate(unsigned handle, unsigned baud)
+unsigned FT_SetBaudRate(uintptr_t handle, unsigned baud)
 {
     CHECK_HANDLE(handle);
     baud_rate = baud;
@@ -299,7 +300,7 @@ unsigned FT_SetBaudRate(unsigned handle, unsigned baud)
     return FT_OK;
 }
 
-unsigned FT_SetDataCharacteristics(unsigned handle, uint8_t bits, uint8_t parity, uint8_t stop)
+unsigned FT_SetDataCharacteristics(uintptr_t handle, uint8_t bits, uint8_t parity, uint8_t stop)
 {
     (void)bits; (void)parity; (void)stop;
     CHECK_HANDLE(handle);
@@ -307,7 +308,7 @@ unsigned FT_SetDataCharacteristics(unsigned handle, uint8_t bits, uint8_t parity
     return FT_OK;
 }
 
-unsigned FT_SetFlowControl(unsigned handle, uint16_t flow, uint8_t on, uint8_t off)
+unsigned FT_SetFlowControl(uintptr_t handle, uint16_t flow, uint8_t on, uint8_t off)
 {
     (void)flow; (void)on; (void)off;
     CHECK_HANDLE(handle);
@@ -315,7 +316,7 @@ unsigned FT_SetFlowControl(unsigned handle, uint16_t flow, uint8_t on, uint8_t o
     return FT_OK;
 }
 
-unsigned FT_SetEventNotification(unsigned handle, unsigned mask, void *event)
+unsigned FT_SetEventNotification(uintptr_t handle, unsigned mask, void *event)
 {
     (void)mask; (void)event;
     CHECK_HANDLE(handle);
@@ -323,7 +324,7 @@ unsigned FT_SetEventNotification(unsigned handle, unsigned mask, void *event)
     return FT_OK;
 }
 
-unsigned FT_GetStatus(unsigned handle, unsigned *rx, unsigned *tx, unsigned *events)
+unsigned FT_GetStatus(uintptr_t handle, unsigned *rx, unsigned *tx, unsigned *events)
 {
     *rx = 0;
     CHECK_HANDLE(handle);
@@ -334,7 +335,7 @@ unsigned FT_GetStatus(unsigned handle, unsigned *rx, unsigned *tx, unsigned *eve
     return FT_OK;
 }
 
-unsigned FT_Read(unsigned handle, uint8_t *buffer, unsigned wanted, unsigned *returned)
+unsigned FT_Read(uintptr_t handle, uint8_t *buffer, unsigned wanted, unsigned *returned)
 {
     *returned = 0;
     CHECK_HANDLE(handle);
@@ -348,7 +349,7 @@ unsigned FT_Read(unsigned handle, uint8_t *buffer, unsigned wanted, unsigned *re
     return FT_OK;
 }
 
-unsigned FT_Write(unsigned handle, const uint8_t *buffer, unsigned count, unsigned *written)
+unsigned FT_Write(uintptr_t handle, const uint8_t *buffer, unsigned count, unsigned *written)
 {
     CHECK_HANDLE(handle);
     if (input_length + count > sizeof input) {

@@ -73,6 +73,16 @@ namespace App.Tests
 			Assert.Empty(records);
 			Assert.InRange(received, 1, lines.Length - 1);
 			host.Shutdown();
+
+			// A port that reads the device's answer with no handler registered drops it and goes on.
+			Ftdi.FtdiPort port = new Ftdi.FtdiPort(Ftdi.FtdiPort.BaudRate.Baud230400, Ftdi.FtdiPort.FlowControl.Flow0,
+				Ftdi.FtdiPort.StopBits.Stop0, Ftdi.FtdiPort.DataBits.Bits8, Ftdi.FtdiPort.Parity.Parity0);
+			port.Open(0);
+			port.StartReading();
+			port.Write(new byte[] { 0x02, (byte)ProtocolHost.ProtocolCommand.Status, 0x01, 0, 0x0B, 0x0B, 0x03 });
+			Thread.Sleep(500);
+			port.StopReading();
+			port.CloseAndReload();
 		}
 	}
 }

@@ -105,7 +105,7 @@ namespace Ftdi
         /// <summary>
         /// Zero until Open succeeds; every native call before then receives a zero handle.
         /// </summary>
-        private uint handle;
+        private IntPtr handle;
 
         private BaudRate baudRate;
 
@@ -150,79 +150,79 @@ namespace Ftdi
         private static extern FtStatus FT_ListDevices(IntPtr arg1, IntPtr arg2, uint flags);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_Open", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern FtStatus FT_Open(int device, ref uint handle);
+        private static extern FtStatus FT_Open(int device, ref IntPtr handle);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_Close", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern FtStatus FT_Close(uint handle);
+        private static extern FtStatus FT_Close(IntPtr handle);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_Read", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern FtStatus FT_Read(uint handle, [MarshalAs(UnmanagedType.LPArray)] byte[] buffer, uint bytesToRead, ref uint bytesReturned);
+        private static extern FtStatus FT_Read(IntPtr handle, [MarshalAs(UnmanagedType.LPArray)] byte[] buffer, uint bytesToRead, ref uint bytesReturned);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_Write", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern FtStatus FT_Write(uint handle, [MarshalAs(UnmanagedType.LPArray)] byte[] buffer, uint bytesToWrite, ref uint bytesWritten);
+        private static extern FtStatus FT_Write(IntPtr handle, [MarshalAs(UnmanagedType.LPArray)] byte[] buffer, uint bytesToWrite, ref uint bytesWritten);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_ResetDevice", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern FtStatus FT_ResetDevice(uint handle);
+        private static extern FtStatus FT_ResetDevice(IntPtr handle);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_SetBaudRate", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern FtStatus FT_SetBaudRate(uint handle, BaudRate baudRate);
+        private static extern FtStatus FT_SetBaudRate(IntPtr handle, BaudRate baudRate);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_SetDivisor", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern FtStatus FT_SetDivisor(uint handle, ushort divisor);
+        private static extern FtStatus FT_SetDivisor(IntPtr handle, ushort divisor);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_SetDataCharacteristics", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern FtStatus FT_SetDataCharacteristics(uint handle, DataBits dataBits, Parity parity, StopBits stopBits);
+        private static extern FtStatus FT_SetDataCharacteristics(IntPtr handle, DataBits dataBits, Parity parity, StopBits stopBits);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_SetFlowControl", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern FtStatus FT_SetFlowControl(uint handle, FlowControl flowControl, Parity parity, StopBits stopBits);
+        private static extern FtStatus FT_SetFlowControl(IntPtr handle, FlowControl flowControl, byte xon, byte xoff);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_SetDtr", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern FtStatus FT_SetDtr(uint handle);
+        private static extern FtStatus FT_SetDtr(IntPtr handle);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_ClrDtr", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern FtStatus FT_ClrDtr(uint handle);
+        private static extern FtStatus FT_ClrDtr(IntPtr handle);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_SetRts", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern FtStatus FT_SetRts(uint handle);
+        private static extern FtStatus FT_SetRts(IntPtr handle);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_ClrRts", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern FtStatus FT_ClrRts(uint handle);
+        private static extern FtStatus FT_ClrRts(IntPtr handle);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_Purge", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern FtStatus FT_Purge(uint handle, uint mask);
+        private static extern FtStatus FT_Purge(IntPtr handle, uint mask);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_SetBreakOn", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern FtStatus FT_SetBreakOn(uint handle);
+        private static extern FtStatus FT_SetBreakOn(IntPtr handle);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_SetBreakOff", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern FtStatus FT_SetBreakOff(uint handle);
+        private static extern FtStatus FT_SetBreakOff(IntPtr handle);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_GetStatus", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern FtStatus FT_GetStatus(uint handle, ref uint rxBytes, ref uint txBytes, ref uint eventStatus);
+        private static extern FtStatus FT_GetStatus(IntPtr handle, ref uint rxBytes, ref uint txBytes, ref uint eventStatus);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_SetEventNotification", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern FtStatus FT_SetEventNotification(uint handle, uint mask, IntPtr eventHandle);
+        private static extern FtStatus FT_SetEventNotification(IntPtr handle, uint mask, IntPtr eventHandle);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_SetWaitMask", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern FtStatus FT_SetWaitMask(uint handle, uint mask);
+        private static extern FtStatus FT_SetWaitMask(IntPtr handle, uint mask);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_WaitOnMask", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern FtStatus FT_WaitOnMask(uint handle, uint mask);
+        private static extern FtStatus FT_WaitOnMask(IntPtr handle, uint mask);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_SetResetPipeRetryCount", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern FtStatus FT_SetResetPipeRetryCount(uint handle, uint count);
+        private static extern FtStatus FT_SetResetPipeRetryCount(IntPtr handle, uint count);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_StopInTask", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern FtStatus FT_StopInTask(uint handle);
+        private static extern FtStatus FT_StopInTask(IntPtr handle);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_RestartInTask", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern FtStatus FT_RestartInTask(uint handle);
+        private static extern FtStatus FT_RestartInTask(IntPtr handle);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_ResetPort", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern FtStatus FT_ResetPort(uint handle);
+        private static extern FtStatus FT_ResetPort(IntPtr handle);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_CyclePort", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern FtStatus FT_CyclePort(uint handle);
+        private static extern FtStatus FT_CyclePort(IntPtr handle);
 
         [DllImport("FTD2XX.dll", EntryPoint = "FT_CreateDeviceInfoList", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
         private static extern FtStatus FT_CreateDeviceInfoList(ref uint count);
@@ -243,7 +243,7 @@ namespace Ftdi
             this.dataBits = dataBits;
             this.parity = parity;
             this.flowControl = flowControl;
-            handle = 0;
+            handle = IntPtr.Zero;
             rxQueue = 0;
             txQueue = 0;
             eventStatus = 0;
@@ -354,8 +354,9 @@ namespace Ftdi
             for (uint index = 0; index < deviceCount; index++)
             {
                 // The index is passed as a pointer-sized value because FT_ListDevices takes its
-                // first argument as a pointer; the flag value is passed through exactly as given.
-                status = FT_ListDevices((IntPtr)(long)index, buffer, 0x40000001);
+                // first argument as a pointer; the flag lists by index (0x40000000) and asks for
+                // the description.
+                status = FT_ListDevices((IntPtr)(long)index, buffer, 0x40000000 | OpenByDescription);
                 devices.Descriptions[index] = Marshal.PtrToStringAnsi(buffer);
             }          
             // Freed only after the loop completes; an exception inside the loop would leave the
@@ -367,8 +368,9 @@ namespace Ftdi
             //this thread only accepts and read incoming bytes for Primary event  
         {
             // An auto-reset event that starts unsignalled; StopReading sets it to wake a pending
-            // wait early.
-            eventHandle = CreateEvent(IntPtr.Zero, false, false, "");
+            // wait early. It is created once and kept for every later run.
+            if (eventHandle == IntPtr.Zero)
+                eventHandle = CreateEvent(IntPtr.Zero, false, false, "");
             while (!stopRequested)
             {
                 // Re-armed on every pass with mask 1, the same value as EventRxChar, so the driver
@@ -378,18 +380,19 @@ namespace Ftdi
                 // whether or not the event fired, so the loop spins even when the port is idle.
                 WaitForSingleObject(eventHandle, 1);
                 status = FT_GetStatus(handle, ref rxQueue, ref txQueue, ref eventStatus);
-                if (rxQueue > 0)
+                if (status == FtStatus.Status0 && rxQueue > 0)
                 {
                     // Allocates a fresh buffer for each batch, so handlers may keep args.Data
                     // after they return without it being overwritten.
                     DataReceivedEventArgs args = new DataReceivedEventArgs(rxQueue);
                     status = FT_Read(handle, args.Data, rxQueue, ref rxQueue);
-                    if (rxQueue > 0)
+                    DataReceivedHandler handler = dataReceived;
+                    if (status == FtStatus.Status0 && rxQueue > 0 && handler != null)
                     {
                         // Runs on the background reader thread; a handler that touches Windows
-                        // Forms controls has to marshal itself onto the UI thread. No null check,
-                        // so at least one handler must be registered before reading starts.
-                        dataReceived(this, args);
+                        // Forms controls has to marshal itself onto the UI thread. With no handler
+                        // registered the bytes are dropped.
+                        handler(this, args);
                     }
                     args = null;
                 }
@@ -399,7 +402,7 @@ namespace Ftdi
         //Initial configuration of the communication port by default .net machine
         public bool Open(int device)
         {
-            handle = 0;
+            handle = IntPtr.Zero;
             // Only a failed open throws; the configuration calls after it store their status
             // without checking it, so Open returns true even if they fail.
             status = FT_Open(device, ref handle);
@@ -409,9 +412,9 @@ namespace Ftdi
             ListDevices();
             status = FT_SetBaudRate(handle, baudRate);
             status = FT_SetDataCharacteristics(handle, dataBits, parity, stopBits);
-            // Parity and stop bits are forwarded in the positions of FT_SetFlowControl's last two
-            // arguments exactly as this declaration maps them.
-            status = FT_SetFlowControl(handle, flowControl, parity, stopBits);
+            // The last two arguments are the XON and XOFF characters (DC1 and DC3) that XON/XOFF
+            // flow control uses.
+            status = FT_SetFlowControl(handle, flowControl, 0x11, 0x13);
             return true;
         }
         
@@ -433,9 +436,11 @@ namespace Ftdi
         {
             stopRequested = true;
             // The flag is set before the event is signalled, so a loop woken by the event sees
-            // stopRequested and leaves at its next check. This does not wait for the thread to
-            // finish.
+            // stopRequested and leaves at its next check. The thread is waited for, so a
+            // StartReading right after cannot leave two readers running.
             SetEvent(eventHandle);
+            if (readThread != null)
+                readThread.Join();
         }
 
         public void CloseAndReload()
@@ -459,9 +464,10 @@ namespace Ftdi
         //transmit data to the device
         public void Write(byte[] data)
         {
-            // Replaces the shared eventHandle field that the reader thread uses for its waits;
-            // Write itself never uses the new event.
-            eventHandle = CreateEvent(IntPtr.Zero, false, false, "");
+            // Creates the shared event that the reader thread waits on, if there is none yet;
+            // Write itself never uses it.
+            if (eventHandle == IntPtr.Zero)
+                eventHandle = CreateEvent(IntPtr.Zero, false, false, "");
             uint written = 0;
             // Throws on failure, but a partial write is not reported because the written count is
             // never compared with data.Length.
