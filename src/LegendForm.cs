@@ -362,8 +362,8 @@ namespace App
 
         /// <summary>
         /// Keeps the infection percent checkbox's Enabled state in step with the AVI-MET radio's
-        /// Enabled state, while AVI-MET is selected. This way, hiding infections also greys out the
-        /// percent option, and showing them again leaves it greyed out under AVI-2001.
+        /// Enabled state, while that radio is checked. This way, hiding infections also greys out
+        /// the percent option, and showing them again leaves it greyed out under the other model.
         /// </summary>
         private void radioButtonInfectionsAviMet_EnabledChanged( object sender, System.EventArgs e )
         {
