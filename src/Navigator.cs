@@ -235,7 +235,6 @@ namespace App
 
 	public class TimeSeriesList : ArrayList
 	{
-		#region ood
 
 		public class TimeSeriesComparer : IComparer
 		{
@@ -349,14 +348,12 @@ namespace App
 				return -1;
 			}
 		}
-		#endregion ood
 	}
 
 
 	public class RecordList : ArrayList
 	{
 
-	#region ood
 		public class RecordComparer : IComparer
 		{
 			int IComparer.Compare(object x, object y)
@@ -506,7 +503,6 @@ namespace App
 		}
 
 
-	#endregion ood
 	}
 
 	public class Reading
