@@ -260,20 +260,20 @@ namespace App
 			checkBoxSpray.Text = MainForm.localizer.GetText( LocalizedStrings.StringKey.Spray );
 			checkBoxDewPoint.Text = MainForm.localizer.GetText( LocalizedStrings.StringKey.DewPoint );
 
-			checkBoxTemperature.Checked = MainForm.settings.IsConnected;
-			checkBoxAdditionalTemperature.Checked = MainForm.settings.IsReady;
-			checkBoxHumidity.Checked = MainForm.settings.IsActive;
-			checkBoxWet.Checked = MainForm.settings.HasAlarm;
-			checkBoxInfectionPercent.Checked = MainForm.settings.IsVisible;
-			checkBoxInfections.Checked = MainForm.settings.IsLocked;
-			checkBoxRain.Checked = MainForm.settings.IsSaved;
-			checkBoxSpray.Checked = MainForm.settings.IsDirty;
-			checkBoxDewPoint.Checked = MainForm.settings.IsOnline;
+			checkBoxTemperature.Checked = MainForm.settings.ShowTemperature;
+			checkBoxAdditionalTemperature.Checked = MainForm.settings.ShowAdditionalTemperature;
+			checkBoxHumidity.Checked = MainForm.settings.ShowHumidity;
+			checkBoxWet.Checked = MainForm.settings.ShowLeafWetness;
+			checkBoxInfectionPercent.Checked = MainForm.settings.ShowInfectionPercent;
+			checkBoxInfections.Checked = MainForm.settings.ShowInfections;
+			checkBoxRain.Checked = MainForm.settings.ShowPrecipitation;
+			checkBoxSpray.Checked = MainForm.settings.ShowSprays;
+			checkBoxDewPoint.Checked = MainForm.settings.ShowDewPoint;
 
-			// The two radios are set from the same flag: settings.IsTest true selects AVI-2001, false
-			// selects AVI-MET.
-			radioButtonInfectionsAviMet.Checked = !MainForm.settings.IsTest;
-			radioButtonInfectionsAvi2001.Checked = MainForm.settings.IsTest;
+			// The two radios are set from the same flag: settings.UseDeviceModel true selects the
+			// device model, false the PC model.
+			radioButtonInfectionsAviMet.Checked = !MainForm.settings.UseDeviceModel;
+			radioButtonInfectionsAvi2001.Checked = MainForm.settings.UseDeviceModel;
 			radioButtonInfectionsAviMet.Enabled = radioButtonInfectionsAvi2001.Enabled = checkBoxInfections.Checked;
 			checkBoxInfectionPercent.Enabled = checkBoxInfections.Checked && radioButtonInfectionsAviMet.Checked;
 
@@ -301,43 +301,43 @@ namespace App
         /// </summary>
         private void checkBoxTemperature_CheckedChanged( object sender, System.EventArgs e )
         {
-            mainForm.graphController.isRunning = this.checkBoxTemperature.Checked;
-            MainForm.settings.IsConnected = mainForm.graphController.isRunning;
+            mainForm.graphController.ShowTemperature = this.checkBoxTemperature.Checked;
+            MainForm.settings.ShowTemperature = mainForm.graphController.ShowTemperature;
             mainForm.chart.Redraw();
         }
 
         private void checkBoxAdditionalTemperature_CheckedChanged( object sender, System.EventArgs e )
         {
-            mainForm.graphController.isPaused = this.checkBoxAdditionalTemperature.Checked;
-            MainForm.settings.IsReady = mainForm.graphController.isPaused;
+            mainForm.graphController.ShowAdditionalTemperature = this.checkBoxAdditionalTemperature.Checked;
+            MainForm.settings.ShowAdditionalTemperature = mainForm.graphController.ShowAdditionalTemperature;
             mainForm.chart.Redraw();
         }
 
         private void checkBoxHumidity_CheckedChanged( object sender, System.EventArgs e )
         {
-            mainForm.graphController.isDirty = this.checkBoxHumidity.Checked;
-            MainForm.settings.IsActive = mainForm.graphController.isDirty;
+            mainForm.graphController.ShowHumidity = this.checkBoxHumidity.Checked;
+            MainForm.settings.ShowHumidity = mainForm.graphController.ShowHumidity;
             mainForm.chart.Redraw();
         }
 
         private void checkBoxWet_CheckedChanged( object sender, System.EventArgs e )
         {
-            mainForm.graphController.IsEnabled = this.checkBoxWet.Checked;
-            MainForm.settings.HasAlarm = mainForm.graphController.IsEnabled;
+            mainForm.graphController.ShowLeafWetness = this.checkBoxWet.Checked;
+            MainForm.settings.ShowLeafWetness = mainForm.graphController.ShowLeafWetness;
             mainForm.chart.Redraw();
         }
 
         private void checkBoxInfectionPercent_CheckedChanged( object sender, System.EventArgs e )
         {
-            mainForm.graphController.ShowMarkers = this.checkBoxInfectionPercent.Checked;
-            MainForm.settings.IsVisible = mainForm.graphController.ShowMarkers;
+            mainForm.graphController.ShowInfectionPercent = this.checkBoxInfectionPercent.Checked;
+            MainForm.settings.ShowInfectionPercent = mainForm.graphController.ShowInfectionPercent;
             mainForm.chart.Redraw();
         }
 
         private void checkBoxInfections_CheckedChanged( object sender, System.EventArgs e )
         {
-            mainForm.graphController.ShowLabels = this.checkBoxInfections.Checked;
-            MainForm.settings.IsLocked = mainForm.graphController.ShowLabels;
+            mainForm.graphController.ShowInfections = this.checkBoxInfections.Checked;
+            MainForm.settings.ShowInfections = mainForm.graphController.ShowInfections;
             // With infections hidden, the model choice is disabled. Through the AVI-MET
             // EnabledChanged handler, the percent checkbox is disabled too.
             this.radioButtonInfectionsAviMet.Enabled = this.checkBoxInfections.Checked;
@@ -347,15 +347,15 @@ namespace App
 
         private void checkBoxRain_CheckedChanged( object sender, System.EventArgs e )
         {
-            mainForm.graphController.AutoScroll = this.checkBoxRain.Checked;
-            MainForm.settings.IsSaved = mainForm.graphController.AutoScroll;
+            mainForm.graphController.ShowPrecipitation = this.checkBoxRain.Checked;
+            MainForm.settings.ShowPrecipitation = mainForm.graphController.ShowPrecipitation;
             mainForm.chart.Redraw();
         }
 
         private void checkBoxSpray_CheckedChanged( object sender, System.EventArgs e )
         {
-            mainForm.graphController.SnapToGrid = this.checkBoxSpray.Checked;
-            MainForm.settings.IsDirty = mainForm.graphController.SnapToGrid;
+            mainForm.graphController.ShowSprays = this.checkBoxSpray.Checked;
+            MainForm.settings.ShowSprays = mainForm.graphController.ShowSprays;
             mainForm.chart.Redraw();
         }
 
@@ -379,13 +379,14 @@ namespace App
         }
 
         /// <summary>
-        /// Switching models fires this handler and the AVI-2001 one. Both write the same flag, Looping =
-        /// !AviMet.Checked = Avi2001.Checked, so whichever runs last leaves it consistent.
+        /// Switching models fires this handler and the device model's one. Both write the same flag,
+        /// UseDeviceModel = !(PC model checked) = (device model checked), so whichever runs last
+        /// leaves it consistent.
         /// </summary>
         private void radioButtonInfectionsAviMet_CheckedChanged( object sender, System.EventArgs e )
         {
-            mainForm.graphController.Looping = !this.radioButtonInfectionsAviMet.Checked;
-            MainForm.settings.IsTest = mainForm.graphController.Looping;
+            mainForm.graphController.UseDeviceModel = !this.radioButtonInfectionsAviMet.Checked;
+            MainForm.settings.UseDeviceModel = mainForm.graphController.UseDeviceModel;
             // The infection percent checkbox is usable only while AVI-MET is selected.
             this.checkBoxInfectionPercent.Enabled = this.radioButtonInfectionsAviMet.Checked;
             mainForm.chart.Redraw();
@@ -393,8 +394,8 @@ namespace App
 
         private void radioButtonInfectionsAvi2001_CheckedChanged( object sender, System.EventArgs e )
         {
-            mainForm.graphController.Looping = this.radioButtonInfectionsAvi2001.Checked;
-            MainForm.settings.IsTest = mainForm.graphController.Looping;
+            mainForm.graphController.UseDeviceModel = this.radioButtonInfectionsAvi2001.Checked;
+            MainForm.settings.UseDeviceModel = mainForm.graphController.UseDeviceModel;
             // Reads the AVI-MET radio, not this one, so the percent checkbox follows the same rule
             // whichever radio raised the event.
             this.checkBoxInfectionPercent.Enabled = this.radioButtonInfectionsAviMet.Checked;
@@ -403,8 +404,8 @@ namespace App
 
         private void checkBoxDewPoint_CheckedChanged( object sender, System.EventArgs e )
         {
-            mainForm.graphController.ShowSpread = this.checkBoxDewPoint.Checked;
-            MainForm.settings.IsOnline = mainForm.graphController.ShowSpread;
+            mainForm.graphController.ShowDewPoint = this.checkBoxDewPoint.Checked;
+            MainForm.settings.ShowDewPoint = mainForm.graphController.ShowDewPoint;
             mainForm.chart.Redraw();
         }
     }

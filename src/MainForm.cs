@@ -81,16 +81,16 @@ namespace App
 			communicator.AddDisconnectedHandler(new ProtocolHost.StatusHandler(this.OnTransferStatus));
 			communicator.AddStatusHandler(new ProtocolHost.ErrorHandler(this.OnTransferError));
 			communicator.AddDataRequestHandler(new ProtocolHost.ResponseHandler(this.OnResponseRequest));
-			graphController.isRunning = settings.IsConnected;
-			graphController.isPaused = settings.IsReady;
-			graphController.isDirty = settings.IsActive;
-			graphController.IsEnabled = settings.HasAlarm;
-			graphController.ShowMarkers = settings.IsVisible;
-			graphController.ShowLabels = settings.IsLocked;
-			graphController.AutoScroll = settings.IsSaved;
-			graphController.SnapToGrid = settings.IsDirty;
-			graphController.ShowSpread = settings.IsOnline;
-			graphController.Looping = settings.IsTest;
+			graphController.ShowTemperature = settings.ShowTemperature;
+			graphController.ShowAdditionalTemperature = settings.ShowAdditionalTemperature;
+			graphController.ShowHumidity = settings.ShowHumidity;
+			graphController.ShowLeafWetness = settings.ShowLeafWetness;
+			graphController.ShowInfectionPercent = settings.ShowInfectionPercent;
+			graphController.ShowInfections = settings.ShowInfections;
+			graphController.ShowPrecipitation = settings.ShowPrecipitation;
+			graphController.ShowSprays = settings.ShowSprays;
+			graphController.ShowDewPoint = settings.ShowDewPoint;
+			graphController.UseDeviceModel = settings.UseDeviceModel;
 			graphController.Offset = (int)daysOnGraphUpDown.Value;
 			ReadSprays();
 		}
@@ -98,8 +98,8 @@ namespace App
 		private static DeviceState CreateSettings()
 		{
 			DeviceState state = new DeviceState();
-			state.IsConnected = state.IsReady = state.IsActive = state.HasAlarm = state.IsVisible = true;
-			state.IsLocked = state.IsSaved = state.IsDirty = state.IsOnline = true;
+			state.ShowTemperature = state.ShowAdditionalTemperature = state.ShowHumidity = state.ShowLeafWetness = state.ShowInfectionPercent = true;
+			state.ShowInfections = state.ShowPrecipitation = state.ShowSprays = state.ShowDewPoint = true;
 			state.Priority = 20;
 			state.Channel = 40;
 			state.Speed = 10;
@@ -299,24 +299,24 @@ namespace App
 				humidity[index] = new PointF(x, sample.Amplitude);
 				dewPoint[index] = new PointF(x, sample.Offset);
 				percent[index] = new PointF(x, sample.Output);
-				infections[index] = new PointF(x, 25 * (graphController.Looping ? sample.Channel : sample.Stage));
-				if (graphController.IsEnabled && sample.HasPulse)
+				infections[index] = new PointF(x, 25 * (graphController.UseDeviceModel ? sample.Channel : sample.Stage));
+				if (graphController.ShowLeafWetness && sample.HasPulse)
 					chart.DrawLine(ref graphics, ref wetPen, x, -10, x + 1, -10);
-				if (graphController.AutoScroll && sample.Weight > 0)
+				if (graphController.ShowPrecipitation && sample.Weight > 0)
 					chart.DrawLine(ref graphics, ref rainPen, x, 0, x, sample.Weight * 10);
 			}
 			wetPen.Dispose();
 			rainPen.Dispose();
 			if (count > 1)
 			{
-				DrawCurve(graphics, graphController.isRunning, Color.Red, temperature);
-				DrawCurve(graphics, graphController.isPaused, Color.DarkCyan, additional);
-				DrawCurve(graphics, graphController.isDirty, Color.Blue, humidity);
-				DrawCurve(graphics, graphController.ShowSpread, Color.Black, dewPoint);
-				DrawCurve(graphics, graphController.ShowMarkers && !graphController.Looping, Color.Purple, percent);
-				DrawCurve(graphics, graphController.ShowLabels, Color.Red, infections);
+				DrawCurve(graphics, graphController.ShowTemperature, Color.Red, temperature);
+				DrawCurve(graphics, graphController.ShowAdditionalTemperature, Color.DarkCyan, additional);
+				DrawCurve(graphics, graphController.ShowHumidity, Color.Blue, humidity);
+				DrawCurve(graphics, graphController.ShowDewPoint, Color.Black, dewPoint);
+				DrawCurve(graphics, graphController.ShowInfectionPercent && !graphController.UseDeviceModel, Color.Purple, percent);
+				DrawCurve(graphics, graphController.ShowInfections, Color.Red, infections);
 			}
-			if (graphController.SnapToGrid)
+			if (graphController.ShowSprays)
 			{
 				Pen sprayPen = new Pen(Color.Maroon, 3);
 				float from = (float)(start * 120);

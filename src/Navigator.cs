@@ -27,25 +27,25 @@ namespace App
 		
 		public int Tally;
 		
-		public bool isRunning;
+		public bool ShowTemperature;
 		
-		public bool isPaused;
+		public bool ShowAdditionalTemperature;
 		
-		public bool isDirty;
+		public bool ShowHumidity;
 		
-		public bool IsEnabled;
+		public bool ShowLeafWetness;
 
-		public bool ShowMarkers;
+		public bool ShowInfectionPercent;
 
-		public bool ShowLabels;
+		public bool ShowInfections;
 
-		public bool AutoScroll;
+		public bool ShowPrecipitation;
 
-		public bool SnapToGrid;
+		public bool ShowSprays;
 
-		public bool ShowSpread;
+		public bool ShowDewPoint;
 
-		public bool Looping;
+		public bool UseDeviceModel;
 		/// <summary>
 		/// True when there is data after the current one
 		/// </summary>
@@ -102,11 +102,11 @@ namespace App
 			// Starts at the newest sample. With an empty series this is -1, and the first
 			// navigation fails.
 			CurrentIndex = this.series.Count - 1;
-			isRunning = false;
-			isPaused = false;
-			isDirty = false;
-			ShowMarkers = false;
-			Looping = false;
+			ShowTemperature = false;
+			ShowAdditionalTemperature = false;
+			ShowHumidity = false;
+			ShowInfectionPercent = false;
+			UseDeviceModel = false;
 		}
 		
 		public void MoveForward()

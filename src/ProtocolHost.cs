@@ -25,16 +25,16 @@ namespace App
 		public byte				Speed;
 		
 		public byte				Parity;
-		public bool				IsConnected;
-		public bool				IsReady;
-		public bool				IsActive;
-		public bool				HasAlarm;
-		public bool				IsVisible;
-		public bool				IsLocked;
-		public bool				IsSaved;
-		public bool				IsDirty;
-		public bool				IsOnline;
-		public bool				IsTest;
+		public bool				ShowTemperature;
+		public bool				ShowAdditionalTemperature;
+		public bool				ShowHumidity;
+		public bool				ShowLeafWetness;
+		public bool				ShowInfectionPercent;
+		public bool				ShowInfections;
+		public bool				ShowPrecipitation;
+		public bool				ShowSprays;
+		public bool				ShowDewPoint;
+		public bool				UseDeviceModel;
 
 		public int				Count;
 
