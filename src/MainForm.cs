@@ -100,10 +100,10 @@ namespace App
 			DeviceState state = new DeviceState();
 			state.ShowTemperature = state.ShowAdditionalTemperature = state.ShowHumidity = state.ShowLeafWetness = state.ShowInfectionPercent = true;
 			state.ShowInfections = state.ShowPrecipitation = state.ShowSprays = state.ShowDewPoint = true;
-			state.Priority = 20;
-			state.Channel = 40;
-			state.Speed = 10;
-			state.Parity = 90;
+			state.MinWetTime = 20;
+			state.MaxBreakTime = 40;
+			state.LeafDryingTime = 10;
+			state.HumidityThreshold = 90;
 			state.DataFilePath = Path.Combine(Application.StartupPath, "data.txt");
 			return state;
 		}
@@ -395,7 +395,7 @@ namespace App
 		{
 			foreach (Sample sample in records)
 				sample.Command = 0;
-			new PeakDetector(records, settings.Channel, settings.Priority, settings.Speed, settings.Parity).ProcessAll();
+			new PeakDetector(records, settings.MaxBreakTime, settings.MinWetTime, settings.LeafDryingTime, settings.HumidityThreshold).ProcessAll();
 			chart.Redraw();
 		}
 
@@ -515,10 +515,10 @@ namespace App
 			form.Dispose();
 			if (uploadPassword == null || uploadPassword.Length == 0)
 				return;
-			communicator.Record.Level = settings.Priority;
-			communicator.Record.Channel = settings.Channel;
-			communicator.Record.Mode = settings.Speed;
-			communicator.Record.Code = settings.Parity;
+			communicator.Record.MinWetTime = settings.MinWetTime;
+			communicator.Record.MaxBreakTime = settings.MaxBreakTime;
+			communicator.Record.LeafDryingTime = settings.LeafDryingTime;
+			communicator.Record.HumidityThreshold = settings.HumidityThreshold;
 			communicator.Send(ProtocolHost.ProtocolCommand.Configure);
 		}
 

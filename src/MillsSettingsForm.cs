@@ -156,7 +156,7 @@ namespace App
                 }
             // A stored 20 becomes 240 minutes, shown as "04:00". The items must be added first for
             // this selection to match one of them.
-            n = MainForm.settings.Priority * 12;
+            n = MainForm.settings.MinWetTime * 12;
             hours = n / 60;
             minutes = ( n % 60 );
             minWetTimeUpDown.SelectedItem = hours.ToString( "00" ) + ":" + minutes.ToString( "00" );
@@ -169,7 +169,7 @@ namespace App
                     maxBreakTimeUpDown.Items.Add( hours.ToString( "00" ) + ":" + minutes.ToString( "00" ) );
                     n -= 12;
                 }
-            n = MainForm.settings.Channel * 12;
+            n = MainForm.settings.MaxBreakTime * 12;
             hours = n / 60;
             minutes = ( n % 60 );
             maxBreakTimeUpDown.SelectedItem = hours.ToString( "00" ) + ":" + minutes.ToString( "00" );
@@ -183,7 +183,7 @@ namespace App
                     leafDryingTimeUpDown.Items.Add( hours.ToString( "00" ) + ":" + minutes.ToString( "00" ) );
                     n -= 12;
                 }
-            n = MainForm.settings.Speed * 12;
+            n = MainForm.settings.LeafDryingTime * 12;
             hours = n / 60;
             minutes = ( n % 60 );
             leafDryingTimeUpDown.SelectedItem = hours.ToString( "00" ) + ":" + minutes.ToString( "00" );
@@ -194,7 +194,7 @@ namespace App
                     humidityThresholdUpDown.Items.Add( n.ToString( "00" ) );
                     n--;
                 }
-            humidityThresholdUpDown.SelectedItem = MainForm.settings.Parity.ToString( "00" );
+            humidityThresholdUpDown.SelectedItem = MainForm.settings.HumidityThreshold.ToString( "00" );
             humidityThresholdLabel.Text = MainForm.localizer.GetText( LocalizedStrings.StringKey.HumidityThreshold );
         }
         
@@ -204,13 +204,13 @@ namespace App
             // Relies on the "HH:MM" text built on load, with hours at index 0 and minutes at index
             // 3. For example, "04:48" is 288 minutes and is stored as 24.
             n = ( int.Parse( minWetTimeUpDown.Text.Substring( 0 , 2 ) ) * 60 ) + int.Parse( minWetTimeUpDown.Text.Substring( 3 , 2 ) );
-            MainForm.settings.Priority = ( byte )( n / 12 );
+            MainForm.settings.MinWetTime = ( byte )( n / 12 );
             n = ( int.Parse( maxBreakTimeUpDown.Text.Substring( 0 , 2 ) ) * 60 ) + int.Parse( maxBreakTimeUpDown.Text.Substring( 3 , 2 ) );
             // The largest choice, 08:00, gives 40, which fits in a byte.
-            MainForm.settings.Channel = ( byte ) ( n / 12 );
+            MainForm.settings.MaxBreakTime = ( byte ) ( n / 12 );
             n = ( int.Parse( leafDryingTimeUpDown.Text.Substring( 0 , 2 ) ) * 60 ) + int.Parse( leafDryingTimeUpDown.Text.Substring( 3 , 2 ) );
-            MainForm.settings.Speed = ( byte )( n / 12 );
-            MainForm.settings.Parity = byte.Parse( humidityThresholdUpDown.Text );
+            MainForm.settings.LeafDryingTime = ( byte )( n / 12 );
+            MainForm.settings.HumidityThreshold = byte.Parse( humidityThresholdUpDown.Text );
             this.Close();
         }
         

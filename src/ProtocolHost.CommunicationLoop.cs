@@ -12,8 +12,9 @@ namespace App
 	///   bytes | Terminator 0x03
 	/// Multi-byte values are little-endian.
 	/// PC to device: every command carries an empty payload, but Configure: minimum wet time
-	/// (Record.Level), maximum break time (Record.Channel), leaf drying time (Record.Mode),
-	/// humidity threshold (Record.Code), then the admin password in ASCII.
+	/// (Record.MinWetTime), maximum break time (Record.MaxBreakTime), leaf drying time
+	/// (Record.LeafDryingTime), humidity threshold (Record.HumidityThreshold), then the admin
+	/// password in ASCII.
 	/// Device to PC:
 	///   Connect, Status: the same command with the device clock (UInt32, seconds since 1970),
 	///     the number of stored measurements (UInt32) and the four settings bytes above.
@@ -107,10 +108,10 @@ namespace App
 					}
 					byte[] password = Encoding.ASCII.GetBytes(question.Message);
 					byte[] payload = new byte[4 + password.Length];
-					payload[0] = Record.Level;
-					payload[1] = Record.Channel;
-					payload[2] = Record.Mode;
-					payload[3] = Record.Code;
+					payload[0] = Record.MinWetTime;
+					payload[1] = Record.MaxBreakTime;
+					payload[2] = Record.LeafDryingTime;
+					payload[3] = Record.HumidityThreshold;
 					password.CopyTo(payload, 4);
 					WriteFrame(command, payload);
 					Await(command);
@@ -301,10 +302,10 @@ namespace App
 				Record.Header = header;
 				Record.Timestamp = (UInt32)ReadValue(offset, 4);
 				Record.Counter = (UInt32)ReadValue(offset + 4, 4);
-				Record.Level = receiveBuffer[offset + 8];
-				Record.Channel = receiveBuffer[offset + 9];
-				Record.Mode = receiveBuffer[offset + 10];
-				Record.Code = receiveBuffer[offset + 11];
+				Record.MinWetTime = receiveBuffer[offset + 8];
+				Record.MaxBreakTime = receiveBuffer[offset + 9];
+				Record.LeafDryingTime = receiveBuffer[offset + 10];
+				Record.HumidityThreshold = receiveBuffer[offset + 11];
 				Record.IsValid = true;
 				Complete();
 				RaiseStatus(command, command.ToString(), true, (int)Record.Counter);

@@ -20,11 +20,11 @@ namespace App
 		public bool				IsEnabled;
 		public int				Timeout;
 
-		public byte				Channel;
-		public byte				Priority;
-		public byte				Speed;
+		public byte				MaxBreakTime;
+		public byte				MinWetTime;
+		public byte				LeafDryingTime;
 		
-		public byte				Parity;
+		public byte				HumidityThreshold;
 		public bool				ShowTemperature;
 		public bool				ShowAdditionalTemperature;
 		public bool				ShowHumidity;
@@ -297,15 +297,15 @@ namespace App
 			public	int				Id;
 
 			public	byte			Status,
-									Mode;
+									LeafDryingTime;
 
-			public	byte			Code;
+			public	byte			HumidityThreshold;
 
 			public	UInt32			Timestamp;
 			
-			public	byte			Level;
+			public	byte			MinWetTime;
 
-			public	byte			Channel;
+			public	byte			MaxBreakTime;
 
 			public	UInt32			Counter;
 

@@ -63,7 +63,7 @@ namespace App.Tests
 				}
 				finally
 				{
-					MainForm.settings.Priority = 20;
+					MainForm.settings.MinWetTime = 20;
 				}
 			}
 		}

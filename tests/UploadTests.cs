@@ -30,7 +30,7 @@ namespace App.Tests
 			Ui.Pump(() => form.communicator.Record.IsValid);
 			form.communicator.Send(ProtocolHost.ProtocolCommand.Disconnect);
 			ProtocolHost.DeviceRecord record = form.communicator.Record;
-			return new byte[] { record.Level, record.Channel, record.Mode, record.Code };
+			return new byte[] { record.MinWetTime, record.MaxBreakTime, record.LeafDryingTime, record.HumidityThreshold };
 		}
 
 		[Fact]
@@ -42,10 +42,10 @@ namespace App.Tests
 			{
 				form.Show();
 				byte[] before = DeviceSettings(form);
-				MainForm.settings.Priority = 16;
-				MainForm.settings.Channel = 33;
-				MainForm.settings.Speed = 5;
-				MainForm.settings.Parity = 85;
+				MainForm.settings.MinWetTime = 16;
+				MainForm.settings.MaxBreakTime = 33;
+				MainForm.settings.LeafDryingTime = 5;
+				MainForm.settings.HumidityThreshold = 85;
 				try
 				{
 					Upload(form, "pear");
@@ -57,10 +57,10 @@ namespace App.Tests
 				}
 				finally
 				{
-					MainForm.settings.Priority = 20;
-					MainForm.settings.Channel = 40;
-					MainForm.settings.Speed = 10;
-					MainForm.settings.Parity = 90;
+					MainForm.settings.MinWetTime = 20;
+					MainForm.settings.MaxBreakTime = 40;
+					MainForm.settings.LeafDryingTime = 10;
+					MainForm.settings.HumidityThreshold = 90;
 				}
 			}
 		}
