@@ -33,7 +33,7 @@ namespace App
 
 		private static readonly Point version = new Point(1, 0);
 		/// <summary>
-		/// Text of each PeakDetector event, indexed by its Command.
+		/// Text of each PeakDetector event, indexed by its EventCode.
 		/// </summary>
 		private static readonly LocalizedStrings.StringKey[] eventTexts = {
 			LocalizedStrings.StringKey.AnalysisEnd, LocalizedStrings.StringKey.EndShortPrecipitation,
@@ -294,16 +294,16 @@ namespace App
 			{
 				Sample sample = (Sample)records[first + index];
 				float x = (float)((sample.Timestamp.ToOADate() - start) * 120);
-				temperature[index] = new PointF(x, sample.Value);
-				additional[index] = new PointF(x, sample.Scale);
-				humidity[index] = new PointF(x, sample.Amplitude);
-				dewPoint[index] = new PointF(x, sample.Offset);
-				percent[index] = new PointF(x, sample.Output);
-				infections[index] = new PointF(x, 25 * (graphController.UseDeviceModel ? sample.Channel : sample.Stage));
-				if (graphController.ShowLeafWetness && sample.HasPulse)
+				temperature[index] = new PointF(x, sample.Temperature);
+				additional[index] = new PointF(x, sample.AdditionalTemperature);
+				humidity[index] = new PointF(x, sample.Humidity);
+				dewPoint[index] = new PointF(x, sample.DewPoint);
+				percent[index] = new PointF(x, sample.InfectionPercent);
+				infections[index] = new PointF(x, 25 * (graphController.UseDeviceModel ? sample.DeviceStage : sample.Stage));
+				if (graphController.ShowLeafWetness && sample.LeafWet)
 					chart.DrawLine(ref graphics, ref wetPen, x, -10, x + 1, -10);
-				if (graphController.ShowPrecipitation && sample.Weight > 0)
-					chart.DrawLine(ref graphics, ref rainPen, x, 0, x, sample.Weight * 10);
+				if (graphController.ShowPrecipitation && sample.Precipitation > 0)
+					chart.DrawLine(ref graphics, ref rainPen, x, 0, x, sample.Precipitation * 10);
 			}
 			wetPen.Dispose();
 			rainPen.Dispose();
@@ -389,12 +389,12 @@ namespace App
 
 		/// <summary>
 		/// Runs the infection model over records with the Mills settings and redraws. PeakDetector
-		/// leaves Command as it was where nothing happens, so every Command is cleared first.
+		/// leaves EventCode as it was where nothing happens, so every EventCode is cleared first.
 		/// </summary>
 		public void RunAnalysis()
 		{
 			foreach (Sample sample in records)
-				sample.Command = 0;
+				sample.EventCode = 0;
 			new PeakDetector(records, settings.MaxBreakTime, settings.MinWetTime, settings.LeafDryingTime, settings.HumidityThreshold).ProcessAll();
 			chart.Redraw();
 		}
@@ -423,8 +423,8 @@ namespace App
 			foreach (Sample sample in records)
 			{
 				if (sample.Timestamp >= range.FromDate.Date && sample.Timestamp < range.ToDate.Date.AddDays(1)
-					&& sample.Command >= 1 && sample.Command <= 7)
-					text.Append(sample.Timestamp.ToString("g") + "   " + localizer.GetText(eventTexts[sample.Command]) + Environment.NewLine);
+					&& sample.EventCode >= 1 && sample.EventCode <= 7)
+					text.Append(sample.Timestamp.ToString("g") + "   " + localizer.GetText(eventTexts[sample.EventCode]) + Environment.NewLine);
 			}
 			Form window = new Form();
 			TextBox box = new TextBox();

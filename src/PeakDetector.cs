@@ -18,14 +18,14 @@ namespace App
 
         private byte state = 0;
         private byte graceCount = 0;
-        private float valueSum;
+        private float temperatureSum;
         private byte tier = 0;
         private int sampleCount;
         private byte missCount = 0;
         private byte maxMisses;
         private byte startCount;
         private byte missTolerance;
-        private byte amplitudeThreshold;
+        private byte humidityThreshold;
         private TimeSeriesList samples;
         private byte output;
 
@@ -111,17 +111,17 @@ namespace App
               255, 255 } };
         }
 
-        public PeakDetector(TimeSeriesList samples, byte maxMisses, byte startCount, byte missTolerance, byte amplitudeThreshold)
+        public PeakDetector(TimeSeriesList samples, byte maxMisses, byte startCount, byte missTolerance, byte humidityThreshold)
         {
             this.state = 0;
-            this.valueSum = 0f;
+            this.temperatureSum = 0f;
             this.tier = 0;
             this.missCount = 0;
             this.samples = samples;
             this.maxMisses = maxMisses;
             this.startCount = startCount;
             this.missTolerance = missTolerance;
-            this.amplitudeThreshold = amplitudeThreshold;
+            this.humidityThreshold = humidityThreshold;
         }
 
         private bool IsAboveThreshold()
@@ -129,9 +129,9 @@ namespace App
             bool result;
             // Average 5.0 maps to column 0 and 29.1 to column 241, the last of the 242 columns in
             // each row. For example, an average of 12.3 gives 123 - 50 = 73.
-            int index = (int) ((10f * this.valueSum) / ((float) this.sampleCount)) - 50;
+            int index = (int) ((10f * this.temperatureSum) / ((float) this.sampleCount)) - 50;
             // A negative average never promotes, whatever the sample count.
-            if (((this.valueSum / ((float) this.sampleCount)) < 0f))
+            if (((this.temperatureSum / ((float) this.sampleCount)) < 0f))
             {
                 return false;
             }
@@ -167,7 +167,7 @@ namespace App
         private byte ComputeOutput()
         {
             uint threshold;
-            int index = (int) ((10f * this.valueSum) / ((float) this.sampleCount)) - 50;
+            int index = (int) ((10f * this.temperatureSum) / ((float) this.sampleCount)) - 50;
             // Averages outside the table are scored against 255.
             if (((index > 241) || (index < 0)))
             {
@@ -196,7 +196,7 @@ namespace App
         /// </summary>
         private void Reset()
         {
-            this.valueSum = 0f;
+            this.temperatureSum = 0f;
             this.sampleCount = 0;
             this.missCount = 0;
             this.tier = 0;
@@ -208,18 +208,18 @@ namespace App
         /// follows the confirmed episode, promoting tiers and ending it on misses. Every sample
         /// gets its flag, stage and score at the end, whatever branch ran.
         /// </summary>
-        private void Process(Sample l)
+        private void Process(Sample sample)
         {
             byte current = this.state;
             switch (current)
             {
                 case 0:
-                    if ((l.HasPulse && (l.Value > 0f)))
+                    if ((sample.LeafWet && (sample.Temperature > 0f)))
                     {
                         // Gives two grace steps, so one sample without a pulse is absorbed into
                         // the candidate. A second one in a row discards it.
                         this.graceCount = 2;
-                        this.valueSum += l.Value;
+                        this.temperatureSum += sample.Temperature;
                         this.sampleCount++;
                         // The transition is checked before the first-sample mark, so a startCount
                         // of 1 both confirms and marks the same sample. An absorbed grace sample may
@@ -232,8 +232,8 @@ namespace App
                         }
                         if ((this.sampleCount == 1))
                         {
-                            // Command 4 marks the first sample of a candidate start.
-                            l.Command = 4;
+                            // Event code 4 marks the first sample of a candidate start.
+                            sample.EventCode = 4;
                         }
                         this.output = this.ComputeOutput();
                     }
@@ -243,25 +243,25 @@ namespace App
                         {
                             this.graceCount = current = (byte) (this.graceCount - 1);
                             // The grace has run out: the candidate is dropped and this sample is
-                            // marked with command 1.
+                            // marked with event code 1.
                             if ((current == 0))
                             {
                                 this.sampleCount = 0;
-                                this.valueSum = 0f;
-                                l.Command = 1;
+                                this.temperatureSum = 0f;
+                                sample.EventCode = 1;
                                 this.output = 0;
                             }
                             else
                             {
                                 // The absorbed sample still adds to the average and the count.
-                                this.valueSum += l.Value;
+                                this.temperatureSum += sample.Temperature;
                                 this.sampleCount++;
                             }
                         }
                         else
                         {
                             this.sampleCount = 0;
-                            this.valueSum = 0f;
+                            this.temperatureSum = 0f;
                         }
                         break;
                     }
@@ -269,10 +269,10 @@ namespace App
 
                 case 1:
                     this.sampleCount++;
-                    this.valueSum += l.Value;
+                    this.temperatureSum += sample.Temperature;
                     // A sample counts as a hit if it has a pulse or enough amplitude. Any hit
                     // clears the consecutive miss count.
-                    if (((l.Amplitude >= this.amplitudeThreshold) || l.HasPulse))
+                    if (((sample.Humidity >= this.humidityThreshold) || sample.LeafWet))
                     {
                         this.missCount = 0;
                         this.output = this.ComputeOutput();
@@ -284,20 +284,20 @@ namespace App
                         }
                         if ((this.tier < 3) && this.IsAboveThreshold())
                         {
-                            // Commands 5, 6 and 7 mark the sample on which tiers 1, 2 and 3 are
+                            // Event codes 5, 6 and 7 mark the sample on which tiers 1, 2 and 3 are
                             // reached. Only one promotion can happen per sample.
                             switch (this.tier)
                             {
                                 case 0:
-                                    l.Command = 5;
+                                    sample.EventCode = 5;
                                     break;
 
                                 case 1:
-                                    l.Command = 6;
+                                    sample.EventCode = 6;
                                     break;
 
                                 case 2:
-                                    l.Command = 7;
+                                    sample.EventCode = 7;
                                     break;
                             }
                             this.tier++;
@@ -322,15 +322,15 @@ namespace App
                                     switch (this.tier)
                                     {
                                         case 0:
-                                            l.Command = 5;
+                                            sample.EventCode = 5;
                                             break;
 
                                         case 1:
-                                            l.Command = 6;
+                                            sample.EventCode = 6;
                                             break;
 
                                         case 2:
-                                            l.Command = 7;
+                                            sample.EventCode = 7;
                                             break;
                                     }
                                     this.tier++;
@@ -339,16 +339,16 @@ namespace App
                             else
                             {
                                 // Once the top tier is reached, the first tolerated miss ends the
-                                // episode with command 3.
+                                // episode with event code 3.
                                 this.Reset();
-                                l.Command = 3;
+                                sample.EventCode = 3;
                                 this.output = 0;
                             }
                         }
                         else if ((this.missCount >= this.maxMisses))
                         {
                             this.Reset();
-                            l.Command = 2;
+                            sample.EventCode = 2;
                             this.output = 0;
                         }
                         break;
@@ -359,14 +359,14 @@ namespace App
             // absorbed grace samples.
             if ((this.sampleCount > 0))
             {
-                l.IsActive = true;
+                sample.IsActive = true;
             }
             else
             {
-                l.IsActive = false;
+                sample.IsActive = false;
             }
-            l.Stage = this.tier;
-            l.Output = this.output;
+            sample.Stage = this.tier;
+            sample.InfectionPercent = this.output;
         }
 
         /// <summary>
@@ -377,23 +377,23 @@ namespace App
             float previous = 0f;
             for (int i = 0; i < this.samples.Count; i++)
             {
-                Sample l = (Sample) this.samples[i];
-                float ticks = this.ToTicks(l.Timestamp);
+                Sample sample = (Sample) this.samples[i];
+                float scaledTime = this.ToScaledTime(sample.Timestamp);
                 // Only a step backwards in time of more than two units, i.e. 24 minutes, restarts
                 // detection. Forward gaps do not.
-                if ((previous - ticks) > 2f)
+                if ((previous - scaledTime) > 2f)
                 {
                     this.Reset();
                 }
-                this.Process(l);
-                previous = ticks;
+                this.Process(sample);
+                previous = scaledTime;
             }
         }
 
-        private long ToTicks(DateTime l)
+        private long ToScaledTime(DateTime time)
         {
             // OLE Automation dates count days, so times 120 gives units of 12 minutes.
-            return (long) (l.ToOADate() * 120.0);
+            return (long) (time.ToOADate() * 120.0);
         }
     }
 }

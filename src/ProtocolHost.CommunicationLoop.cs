@@ -341,13 +341,13 @@ namespace App
 		{
 			Sample sample = new Sample();
 			sample.Timestamp = new DateTime(2000, 1, 1).AddMinutes((UInt32)ReadValue(at, 4));
-			sample.Value = (Int16)ReadValue(at + 4, 2) / 100f;
-			sample.Amplitude = receiveBuffer[at + 6];
-			sample.HasPulse = receiveBuffer[at + 7] != 0;
-			sample.Weight = (UInt16)ReadValue(at + 8, 2) / 100f;
-			sample.Scale = (Int16)ReadValue(at + 10, 2) / 100f;
-			sample.Offset = (Int16)ReadValue(at + 12, 2) / 100f;
-			sample.Channel = receiveBuffer[at + 14];
+			sample.Temperature = (Int16)ReadValue(at + 4, 2) / 100f;
+			sample.Humidity = receiveBuffer[at + 6];
+			sample.LeafWet = receiveBuffer[at + 7] != 0;
+			sample.Precipitation = (UInt16)ReadValue(at + 8, 2) / 100f;
+			sample.AdditionalTemperature = (Int16)ReadValue(at + 10, 2) / 100f;
+			sample.DewPoint = (Int16)ReadValue(at + 12, 2) / 100f;
+			sample.DeviceStage = receiveBuffer[at + 14];
 			return sample;
 		}
 

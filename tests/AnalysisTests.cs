@@ -15,9 +15,9 @@ namespace App.Tests
 			{
 				Sample sample = new Sample();
 				sample.Timestamp = start.AddMinutes(12 * index);
-				sample.Value = 15;
-				sample.HasPulse = series[index] == 'W';
-				sample.Amplitude = (byte)(sample.HasPulse ? 95 : 50);
+				sample.Temperature = 15;
+				sample.LeafWet = series[index] == 'W';
+				sample.Humidity = (byte)(sample.LeafWet ? 95 : 50);
 				records.Add(sample);
 			}
 		}
@@ -25,7 +25,7 @@ namespace App.Tests
 		private static int FirstIndexOf(TimeSeriesList records, byte command)
 		{
 			for (int index = 0; index < records.Count; index++)
-				if (((Sample)records[index]).Command == command)
+				if (((Sample)records[index]).EventCode == command)
 					return index;
 			return -1;
 		}
@@ -34,7 +34,7 @@ namespace App.Tests
 		{
 			string text = "";
 			foreach (Sample sample in records)
-				text += sample.Command == 0 ? "." : sample.Command.ToString();
+				text += sample.EventCode == 0 ? "." : sample.EventCode.ToString();
 			return text;
 		}
 
@@ -80,9 +80,9 @@ namespace App.Tests
 				{
 					form.Show();
 					AddSeries(form.records, new DateTime(2026, 5, 10, 0, 0, 0), new string('d', 240));
-					((Sample)form.records[30]).Command = 4;
-					((Sample)form.records[60]).Command = 5;
-					((Sample)form.records[150]).Command = 7;
+					((Sample)form.records[30]).EventCode = 4;
+					((Sample)form.records[60]).EventCode = 5;
+					((Sample)form.records[150]).EventCode = 7;
 					Ui.WhenShown<DateRangeForm>(delegate (DateRangeForm dialog)
 					{
 						Ui.Find<DateTimePicker>(dialog, "dateTimePicker_Min").Value = new DateTime(2026, 5, 11);
@@ -142,7 +142,7 @@ namespace App.Tests
 			AddSeries(records, start, new string('W', 300));
 			new PeakDetector(records, 40, 3, 2, 90).ProcessAll();
 			Assert.True(((Sample)records[255]).IsActive);
-			Assert.Equal(255, ((Sample)records[299]).Output);
+			Assert.Equal(255, ((Sample)records[299]).InfectionPercent);
 
 			// A step back in time restarts the detection, so the next pulse is a new start.
 			records.Clear();

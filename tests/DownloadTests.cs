@@ -32,10 +32,10 @@ namespace App.Tests
 				Sample second = (Sample)form.records[1];
 				Assert.Equal(new DateTime(2026, 5, 10, 0, 0, 0), first.Timestamp);
 				Assert.Equal(new object[] { 12.5f, (byte)96, false, 0f, 11.75f, 10.25f, (byte)1 },
-					new object[] { first.Value, first.Amplitude, first.HasPulse, first.Weight, first.Scale, first.Offset, first.Channel });
+					new object[] { first.Temperature, first.Humidity, first.LeafWet, first.Precipitation, first.AdditionalTemperature, first.DewPoint, first.DeviceStage });
 				Assert.Equal(new DateTime(2026, 5, 10, 0, 12, 0), second.Timestamp);
 				Assert.Equal(new object[] { -3.25f, (byte)81, true, 0.4f, -2.5f, -4.75f, (byte)2 },
-					new object[] { second.Value, second.Amplitude, second.HasPulse, second.Weight, second.Scale, second.Offset, second.Channel });
+					new object[] { second.Temperature, second.Humidity, second.LeafWet, second.Precipitation, second.AdditionalTemperature, second.DewPoint, second.DeviceStage });
 			}
 		}
 

@@ -17,9 +17,9 @@ namespace App.Tests
 			{
 				Sample sample = new Sample();
 				sample.Timestamp = start.AddMinutes(12 * index);
-				sample.Value = 15;
-				sample.Amplitude = 80;
-				sample.Output = 50;
+				sample.Temperature = 15;
+				sample.Humidity = 80;
+				sample.InfectionPercent = 50;
 				records.Add(sample);
 			}
 		}
