@@ -78,8 +78,8 @@ namespace App
 			chart.AddGraphPaint(new GraphControl.GraphPaintHandler(graphController.HandleGraphPaint));
 			graphController.AddPositionChanged(new Navigator.PositionChangedHandler(this.OnPositionChanged));
 			communicator.AddDataHandler(new ProtocolHost.DataHandler(this.OnTransferData));
-			communicator.AddDisconnectedHandler(new ProtocolHost.StatusHandler(this.OnTransferStatus));
-			communicator.AddStatusHandler(new ProtocolHost.ErrorHandler(this.OnTransferError));
+			communicator.AddStatusHandler(new ProtocolHost.StatusHandler(this.OnTransferStatus));
+			communicator.AddErrorHandler(new ProtocolHost.ErrorHandler(this.OnTransferError));
 			communicator.AddDataRequestHandler(new ProtocolHost.ResponseHandler(this.OnResponseRequest));
 			graphController.ShowTemperature = settings.ShowTemperature;
 			graphController.ShowAdditionalTemperature = settings.ShowAdditionalTemperature;

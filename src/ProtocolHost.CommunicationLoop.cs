@@ -7,7 +7,7 @@ namespace App
 	/// The worker thread of the communication session.
 	///
 	/// Frame, both ways (the seven bytes of Header around a payload of n bytes):
-	///   Sync 0x02 | Flags = the ProtocolCommand | Address = the device's id | Parity = n |
+	///   Sync 0x02 | Command = the ProtocolCommand | Address = the device's id | Length = n |
 	///   payload | Checksum = sum of all bytes before it, mod 256 | CheckMask = XOR of the same
 	///   bytes | Terminator 0x03
 	/// Multi-byte values are little-endian.
@@ -180,7 +180,7 @@ namespace App
 			catch (Exception)
 			{
 			}
-			ErrorHandler handler = statusHandlers;
+			ErrorHandler handler = errorHandlers;
 			if (handler != null)
 				handler(this, NewArgs(command, kind));
 		}
@@ -200,7 +200,7 @@ namespace App
 			frame[5 + payload.Length] = checkMask;
 			frame[6 + payload.Length] = FrameTerminator;
 			port.Write(frame);
-			FrameSentHandler handler = connectedHandlers;
+			FrameSentHandler handler = frameSentHandlers;
 			if (handler != null)
 			{
 				FrameEventArgs args = NewArgs(command, command.ToString());
@@ -256,9 +256,9 @@ namespace App
 					break;
 				Header header = new Header();
 				header.Sync = receiveBuffer[start];
-				header.Flags = receiveBuffer[start + 1];
+				header.Command = receiveBuffer[start + 1];
 				header.Address = receiveBuffer[start + 2];
-				header.Parity = receiveBuffer[start + 3];
+				header.Length = receiveBuffer[start + 3];
 				header.Checksum = receiveBuffer[start + 4 + length];
 				header.CheckMask = receiveBuffer[start + 5 + length];
 				header.Terminator = receiveBuffer[start + 6 + length];
@@ -269,10 +269,10 @@ namespace App
 					throw new ProtocolException(ErrorBadFrame);
 				if (header.Address != DeviceAddress)
 					throw new ProtocolException(ErrorWrongDevice);
-				FrameReceivedHandler handler = errorHandlers;
+				FrameReceivedHandler handler = frameReceivedHandlers;
 				if (handler != null)
 				{
-					FrameEventArgs args = NewArgs((ProtocolCommand)header.Flags, ((ProtocolCommand)header.Flags).ToString());
+					FrameEventArgs args = NewArgs((ProtocolCommand)header.Command, ((ProtocolCommand)header.Command).ToString());
 					args.Length = 7 + length;
 					handler(this, args);
 				}
@@ -288,7 +288,7 @@ namespace App
 		private void TakeAnswer(Header header, int offset, int length)
 		{
 			ProtocolCommand command = (ProtocolCommand)awaiting;
-			if (command == ProtocolCommand.Configure && header.Flags == (byte)ProtocolCommand.Response && length == 1)
+			if (command == ProtocolCommand.Configure && header.Command == (byte)ProtocolCommand.Response && length == 1)
 			{
 				ResponseCode code = (ResponseCode)receiveBuffer[offset];
 				Record.Status = (byte)code;
@@ -296,7 +296,7 @@ namespace App
 				Complete();
 				RaiseStatus(command, code.ToString(), code == ResponseCode.Ok, 0);
 			}
-			else if ((command == ProtocolCommand.Connect || command == ProtocolCommand.Status) && header.Flags == awaiting && length == 12)
+			else if ((command == ProtocolCommand.Connect || command == ProtocolCommand.Status) && header.Command == awaiting && length == 12)
 			{
 				Record.Id = header.Address;
 				Record.Header = header;
@@ -310,7 +310,7 @@ namespace App
 				Complete();
 				RaiseStatus(command, command.ToString(), true, (int)Record.Counter);
 			}
-			else if (command == ProtocolCommand.Request && header.Flags == awaiting && length % MeasurementSize == 0)
+			else if (command == ProtocolCommand.Request && header.Command == awaiting && length % MeasurementSize == 0)
 			{
 				transferred += 7 + length;
 				if (length == 0)
@@ -378,7 +378,7 @@ namespace App
 
 		private void RaiseStatus(ProtocolCommand command, string message, bool isValid, int sequence)
 		{
-			StatusHandler handler = disconnectedHandlers;
+			StatusHandler handler = statusHandlers;
 			if (handler == null)
 				return;
 			FrameEventArgs args = NewArgs(command, message);

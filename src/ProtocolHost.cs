@@ -120,29 +120,29 @@ namespace App
 		public delegate		void		FrameReceivedHandler				( object sender , FrameEventArgs e );
 
 		/// <summary>
-		/// Each list is reached only through its Add/Remove pair below. The declared delegate type,
-		/// not the field name, decides which handlers fit.
+		/// Each list is reached only through its Add/Remove pair below and is named after its
+		/// delegate type.
 		/// </summary>
-		private FrameSentHandler connectedHandlers;
+		private FrameSentHandler frameSentHandlers;
 		private DataHandler dataHandlers;
-		private StatusHandler disconnectedHandlers;
+		private StatusHandler statusHandlers;
 		private ResponseHandler dataRequestHandlers;
-		private FrameReceivedHandler errorHandlers;
-		private ErrorHandler statusHandlers;
+		private FrameReceivedHandler frameReceivedHandlers;
+		private ErrorHandler errorHandlers;
 
 		// ADD AN ITEM TO THE LIST
 		[MethodImpl(MethodImplOptions.Synchronized)]
-		public		void		AddConnectedHandler											( FrameSentHandler handler )
+		public		void		AddFrameSentHandler											( FrameSentHandler handler )
 		{
 			// Synchronized locks this instance, which is the same monitor OnDataReceived takes.
 			// Adding or removing handlers therefore serialises with queueing of received data.
-			connectedHandlers		+=		handler;
+			frameSentHandlers		+=		handler;
 		}
 		// REMOVE AN ITEM FROM THE LIST
 		[MethodImpl(MethodImplOptions.Synchronized)]
-		public		void		RemoveConnectedHandler											( FrameSentHandler handler )
+		public		void		RemoveFrameSentHandler											( FrameSentHandler handler )
 		{
-			connectedHandlers		-=		handler;
+			frameSentHandlers		-=		handler;
 		}
 
 		// ADD AN ITEM TO THE LIST
@@ -161,15 +161,15 @@ namespace App
 
 		// ADD AN ITEM TO THE LIST
 		[MethodImpl(MethodImplOptions.Synchronized)]
-		public		void		AddDisconnectedHandler											( StatusHandler handler )
+		public		void		AddStatusHandler											( StatusHandler handler )
 		{
-			disconnectedHandlers		+=		handler;
+			statusHandlers		+=		handler;
 		}
 		// REMOVE AN ITEM FROM THE LIST
 		[MethodImpl(MethodImplOptions.Synchronized)]
-		public		void		RemoveDisconnectedHandler											( StatusHandler handler )
+		public		void		RemoveStatusHandler											( StatusHandler handler )
 		{
-			disconnectedHandlers		-=		handler;
+			statusHandlers		-=		handler;
 		}
 
 		// ADD AN ITEM TO THE LIST
@@ -187,28 +187,28 @@ namespace App
 
 		// ADD AN ITEM TO THE LIST
 		[MethodImpl(MethodImplOptions.Synchronized)]
-		public		void		AddErrorHandler											( FrameReceivedHandler handler )
+		public		void		AddFrameReceivedHandler											( FrameReceivedHandler handler )
+		{
+			frameReceivedHandlers		+=		handler;
+		}
+		// REMOVE AN ITEM FROM THE LIST
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		public		void		RemoveFrameReceivedHandler											( FrameReceivedHandler handler )
+		{
+			frameReceivedHandlers		-=		handler;
+		}
+
+		// ADD AN ITEM TO THE LIST
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		public		void		AddErrorHandler											( ErrorHandler handler )
 		{
 			errorHandlers		+=		handler;
 		}
 		// REMOVE AN ITEM FROM THE LIST
 		[MethodImpl(MethodImplOptions.Synchronized)]
-		public		void		RemoveErrorHandler											( FrameReceivedHandler handler )
+		public		void		RemoveErrorHandler											( ErrorHandler handler )
 		{
 			errorHandlers		-=		handler;
-		}
-
-		// ADD AN ITEM TO THE LIST
-		[MethodImpl(MethodImplOptions.Synchronized)]
-		public		void		AddStatusHandler											( ErrorHandler handler )
-		{
-			statusHandlers		+=		handler;
-		}
-		// REMOVE AN ITEM FROM THE LIST
-		[MethodImpl(MethodImplOptions.Synchronized)]
-		public		void		RemoveStatusHandler											( ErrorHandler handler )
-		{
-			statusHandlers		-=		handler;
 		}
 		
 		/// <summary>
@@ -232,7 +232,7 @@ namespace App
 
 		public struct		Header			
 		{
-			public	byte				Sync, Flags, Address, Parity, Checksum, CheckMask, Terminator;
+			public	byte				Sync, Command, Address, Length, Checksum, CheckMask, Terminator;
 		};
 
 		/// <summary>

@@ -48,8 +48,8 @@ namespace App.Tests
 			string error = null;
 			string status = null;
 			int received = 0;
-			host.AddStatusHandler(delegate (object sender, ProtocolHost.FrameEventArgs e) { error = e.Message; });
-			host.AddDisconnectedHandler(delegate (object sender, ProtocolHost.FrameEventArgs e) { status = e.Origin; });
+			host.AddErrorHandler(delegate (object sender, ProtocolHost.FrameEventArgs e) { error = e.Message; });
+			host.AddStatusHandler(delegate (object sender, ProtocolHost.FrameEventArgs e) { status = e.Origin; });
 			host.AddDataHandler(delegate (object sender, ProtocolHost.FrameEventArgs e) { received = e.Sequence; });
 			host.Send(ProtocolHost.ProtocolCommand.Connect);
 			host.Send(ProtocolHost.ProtocolCommand.Request);
