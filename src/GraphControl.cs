@@ -281,7 +281,6 @@ namespace App
 			}
 			// Graphics.DrawLines throws when given fewer than two points.
 			graphics.DrawLines(pen, scaled);
-			scaled = null;
 		}
 
 		public void DrawSegment(ref Graphics graphics, ref Pen pen, ref PointF start, ref PointF end)

@@ -479,8 +479,7 @@ namespace App
 				// none of its three points inside is left out.
 				for (int point = 0; point < 3; point++)
 				{
-					int which = point;
-					switch (which)
+					switch (point)
 					{
 						case 0:
 							position = this.ToScaledTime(reading.StartTime);

@@ -129,9 +129,9 @@ namespace App
             bool result;
             // Average 5.0 maps to column 0 and 29.1 to column 241, the last of the 242 columns in
             // each row. For example, an average of 12.3 gives 123 - 50 = 73.
-            int index = (int) ((10f * this.temperatureSum) / ((float) this.sampleCount)) - 50;
+            int index = (int) ((10f * this.temperatureSum) / this.sampleCount) - 50;
             // A negative average never promotes, whatever the sample count.
-            if (((this.temperatureSum / ((float) this.sampleCount)) < 0f))
+            if (((this.temperatureSum / this.sampleCount) < 0f))
             {
                 return false;
             }
@@ -167,7 +167,7 @@ namespace App
         private byte ComputeOutput()
         {
             uint threshold;
-            int index = (int) ((10f * this.temperatureSum) / ((float) this.sampleCount)) - 50;
+            int index = (int) ((10f * this.temperatureSum) / this.sampleCount) - 50;
             // Averages outside the table are scored against 255.
             if (((index > 241) || (index < 0)))
             {
@@ -186,7 +186,7 @@ namespace App
             // 100 * 38 / threshold.
             if (this.missCount < this.missTolerance)
             {
-                return (byte) Math.Min(255L, (100L * (long) this.sampleCount) / ((long) threshold));
+                return (byte) Math.Min(255L, (100L * this.sampleCount) / threshold);
             }
             return (byte) Math.Min(255u, (uint) (100 * ((this.sampleCount - this.missCount) + this.missTolerance)) / threshold);
         }

@@ -373,9 +373,9 @@ namespace Ftdi
                 eventHandle = CreateEvent(IntPtr.Zero, false, false, "");
             while (!stopRequested)
             {
-                // Re-armed on every pass with mask 1, the same value as EventRxChar, so the driver
-                // signals when characters arrive.
-                status = FT_SetEventNotification(handle, 1, eventHandle);
+                // Re-armed on every pass with EventRxChar, so the driver signals when characters
+                // arrive.
+                status = FT_SetEventNotification(handle, EventRxChar, eventHandle);
                 // The one-millisecond timeout makes this a polling loop; the queue is checked
                 // whether or not the event fired, so the loop spins even when the port is idle.
                 WaitForSingleObject(eventHandle, 1);
@@ -394,7 +394,6 @@ namespace Ftdi
                         // registered the bytes are dropped.
                         handler(this, args);
                     }
-                    args = null;
                 }
             }
         }
