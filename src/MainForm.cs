@@ -80,7 +80,7 @@ namespace App
 			communicator.AddDataHandler(new ProtocolHost.DataHandler(this.OnTransferData));
 			communicator.AddStatusHandler(new ProtocolHost.StatusHandler(this.OnTransferStatus));
 			communicator.AddErrorHandler(new ProtocolHost.ErrorHandler(this.OnTransferError));
-			communicator.AddDataRequestHandler(new ProtocolHost.ResponseHandler(this.OnResponseRequest));
+			communicator.AddResponseHandler(new ProtocolHost.ResponseHandler(this.OnResponseRequest));
 			graphController.ShowTemperature = settings.ShowTemperature;
 			graphController.ShowAdditionalTemperature = settings.ShowAdditionalTemperature;
 			graphController.ShowHumidity = settings.ShowHumidity;

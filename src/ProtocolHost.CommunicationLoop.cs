@@ -100,7 +100,7 @@ namespace App
 				case ProtocolCommand.Configure:
 					OpenPort();
 					FrameEventArgs question = NewArgs(command, "");
-					ResponseHandler ask = dataRequestHandlers;
+					ResponseHandler ask = responseHandlers;
 					if (ask == null || ask(this, question) != ResponseCode.Ok || question.Message == null)
 					{
 						RaiseStatus(command, ResponseCode.Failure.ToString(), false, 0);

@@ -126,7 +126,7 @@ namespace App
 		private FrameSentHandler frameSentHandlers;
 		private DataHandler dataHandlers;
 		private StatusHandler statusHandlers;
-		private ResponseHandler dataRequestHandlers;
+		private ResponseHandler responseHandlers;
 		private FrameReceivedHandler frameReceivedHandlers;
 		private ErrorHandler errorHandlers;
 
@@ -174,15 +174,15 @@ namespace App
 
 		// ADD AN ITEM TO THE LIST
 		[MethodImpl(MethodImplOptions.Synchronized)]
-		public		void		AddDataRequestHandler											( ResponseHandler handler )
+		public		void		AddResponseHandler											( ResponseHandler handler )
 		{
-			dataRequestHandlers		+=		handler;
+			responseHandlers		+=		handler;
 		}
 		// REMOVE AN ITEM FROM THE LIST
 		[MethodImpl(MethodImplOptions.Synchronized)]
-		public		void		RemoveDataRequestHandler											( ResponseHandler handler )
+		public		void		RemoveResponseHandler											( ResponseHandler handler )
 		{
-			dataRequestHandlers		-=		handler;
+			responseHandlers		-=		handler;
 		}
 
 		// ADD AN ITEM TO THE LIST
